@@ -1,0 +1,1048 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.CodeDom.Compiler;
+using Elrevia.Delphi;
+using Elrevia.Vcl;
+
+namespace Elrevia.Vcl{
+public partial class VariantHelper:TClassHelperBase {
+/// <summary>
+/// Each op_Implicit overload boxes its argument unchanged as an object.
+/// </summary>
+public static object op_Implicit(int AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(float AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(double AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(DateTime AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(string AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(bool AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(decimal AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(sbyte AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(byte AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(ushort AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(uint AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(long AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(ulong AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(char AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(Currency AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(TDateTime AValue)
+{
+object f = AValue;
+return f;
+}
+
+/// <summary>
+/// A second op_Implicit(double) would clash with the one above, so this conversion needs its own
+/// name.
+/// </summary>
+public static object FromExtended(double AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(byte[] AValue)
+{
+object f = AValue;
+return f;
+}
+
+public static object op_Implicit(AnsiString AValue)
+{
+// The AnsiString data is turned into a string before boxing, so the result holds a string, not an
+// AnsiString.
+object f = op_Implicit(Elrevia.Delphi.Units.System.ts(AValue.Data));
+return f;
+}
+
+public static DBNull AsDBNull(object AValue)
+{
+DBNull f = ToDBNull(AValue);
+return f;
+}
+
+public static short AsInt16(object AValue)
+{
+short f = ToInt16(AValue);
+return f;
+}
+
+public static int AsInt32(object AValue)
+{
+int f = ToInt32(AValue);
+return f;
+}
+
+public static float AsSingle(object AValue)
+{
+float f = ToSingle(AValue);
+return f;
+}
+
+public static double AsDouble(object AValue)
+{
+double f = ToDouble(AValue);
+return f;
+}
+
+public static DateTime AsDateTime(object AValue)
+{
+DateTime f = ToDateTime(AValue);
+return f;
+}
+
+public static string AsString(object AValue)
+{
+string f = ToString(AValue);
+return f;
+}
+
+public static bool AsBoolean(object AValue)
+{
+bool f = ToBoolean(AValue);
+return f;
+}
+
+public static decimal AsDecimal(object AValue)
+{
+decimal f = ToDecimal(AValue);
+return f;
+}
+
+public static sbyte AsSByte(object AValue)
+{
+sbyte f = ToSByte(AValue);
+return f;
+}
+
+public static byte AsByte(object AValue)
+{
+byte f = ToByte(AValue);
+return f;
+}
+
+public static ushort AsUInt16(object AValue)
+{
+ushort f = ToUInt16(AValue);
+return f;
+}
+
+public static uint AsUInt32(object AValue)
+{
+uint f = ToUInt32(AValue);
+return f;
+}
+
+public static long AsInt64(object AValue)
+{
+long f = ToInt64(AValue);
+return f;
+}
+
+public static ulong AsUInt64(object AValue)
+{
+ulong f = ToUInt64(AValue);
+return f;
+}
+
+public static char AsChar(object AValue)
+{
+char f = ToChar(AValue);
+return f;
+}
+
+public static Currency AsCurrency(object AValue)
+{
+Currency f = ToCurrency(AValue);
+return f;
+}
+
+public static TDateTime AsTDateTime(object AValue)
+{
+TDateTime f = ToTDateTime(AValue);
+return f;
+}
+
+public static double AsExtended(object AValue)
+{
+double f = ToDouble(AValue);
+return f;
+}
+
+public static byte[] AsBytes(object AValue)
+{
+byte[] f = ToBytes(AValue);
+return f;
+}
+
+public static AnsiString AsAnsiString(object AValue)
+{
+AnsiString f;
+{
+f.Data = Elrevia.Delphi.Units.System.tr(ToString(AValue));
+
+}
+return f;
+}
+
+public static WordBool AsWordBool(object AValue)
+{
+// True becomes -1, with all bits set, and false becomes 0.
+WordBool f = (WordBool) (short)(-(ToBoolean(AValue) ? 1 : 0));
+return f;
+}
+
+public static LongBool AsLongBool(object AValue)
+{
+// Same mapping as AsWordBool: true is -1 and false is 0.
+LongBool f = (LongBool) (-(ToBoolean(AValue) ? 1 : 0));
+return f;
+}
+
+/// <summary>
+/// params must be the last parameter, so the setter, whose value comes last, takes the indices as a
+/// plain array.
+/// </summary>
+public void SetItemAt(int[] AIndices, object AValue)
+{
+set_Items( FInstance, AIndices, AValue );
+
+}
+
+public object GetItemAt(params int[] AIndices)
+{
+object f = get_Items( FInstance, AIndices );
+return f;
+}
+
+private static object ConvertFromString(object AValue, Type ASystemType)
+{
+object f;
+// A value that is already a string has no further route to try, so it is reported as a type cast
+// error. Unassigned is the result only if that call returns.
+if (AValue is string )
+{
+ VarTypeCastError(VarType(AValue), VarType(ASystemType)  );
+ f = Unassigned();
+}
+else
+{
+{
+ // Any other value is converted to string first, and then from the string to the target type.
+ f = CopyAsSystemType(AValue, typeof(string)  , false)  ;
+ f = CopyAsSystemType(f, ASystemType  , false)  ;
+}
+}
+return f;
+}
+
+private static object ConvertViaDouble(object AValue, Type ASystemType)
+{
+object f;
+// A value already held as a double skips the double step and goes straight to the string route.
+if (AValue is double )
+{
+ f = ConvertFromString(AValue, ASystemType);
+}
+else
+try
+{
+{
+ f = CopyAsSystemType(AValue, typeof(double)  , false)  ;
+ f = CopyAsSystemType(f, ASystemType  , false)  ;
+}
+}
+catch (Exception E)
+{
+object LException;
+ // An object that is not an Exception arrives wrapped in RuntimeWrappedException, and unwrapping
+ // keeps the thrown object itself.
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ // If the double route throws, the conversion is retried through a string.
+ f = ConvertFromString(AValue, ASystemType);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object NegateOrBoolean(object AValue)
+{
+object f;
+double LResult = default(double);
+// Negation is tried as a double first, and only when that fails is the operand treated as a
+// boolean.
+try
+{
+{
+double VLResult = -ToDouble(AValue)
+
+;
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ LResult = VLResult;
+ f = LResult;
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+try
+{
+{
+ // The checked cast to byte throws unless the negated integer lies in 0..255. So only a boolean
+ // whose integer form is between -255 and 0 comes back negated, and any other value ends in the
+ // Negative report below.
+ f = op_Implicit((byte)checked(-BooleanAsInteger(ToBoolean(AValue))));
+}
+}
+catch (Exception E1)
+{
+ Elrevia.Delphi.Units.System.sj = E1;
+{
+ UnhandledOperationException(E1, "Negative", AValue  );
+ f = Unassigned();
+}
+ Elrevia.Delphi.Units.System.sj = null;
+}
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object NegateInteger(object AValue)
+{
+object f;
+double LResult = default(double);
+// Values above long.MaxValue cannot be negated within a long, so they are negated as doubles. For
+// example, 2^63 gives -9.223372036854775808E18.
+if ( op_GreaterThan(AValue, op_Implicit(long.MaxValue))  )
+{
+double VLResult = -ToDouble(AValue)
+
+;
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ LResult = VLResult;
+ f = LResult;
+}
+else
+{
+ // Checked negation throws for long.MinValue, and nothing in this method catches it.
+ f = (long) checked(-ToInt64(AValue))
+;
+}
+return f;
+}
+
+private static object AddStrings(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ // Both operands are converted to strings, and a failed conversion is reported as an unhandled
+ // Add.
+ f = (string)(ToString(ALeft) + ToString(ARight));
+}
+}
+catch (Exception E)
+{
+ Elrevia.Delphi.Units.System.sj = E;
+{
+ UnhandledOperationException(E, "Add", ALeft, ARight  );
+ f = Unassigned();
+}
+ Elrevia.Delphi.Units.System.sj = null;
+}
+return f;
+}
+
+private static object AddDoubles(object ALeft, object ARight)
+{
+object f;
+double LResult = default(double);
+try
+{
+double VLResult = ToDouble(ALeft) + ToDouble(ARight)
+
+;
+// Doubles do not throw on overflow, so an infinite or NaN result is turned into OverflowException
+// to reach the fallback in the catch block.
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ LResult = VLResult;
+ f = LResult;
+}
+catch (Exception E)
+{
+ Elrevia.Delphi.Units.System.sj = E;
+// If either operand has var type 8 or 22, a failed numeric sum becomes the concatenation of both
+// operands' string forms, with the left operand checked first. Otherwise the failure is reported
+// as an unhandled Add.
+switch (VarType(ALeft) )
+{
+case 8  :
+case 22  :
+ f = AddStrings(ALeft, ARight);
+break;
+default:
+
+switch (VarType(ARight) )
+{
+case 8  :
+case 22  :
+ f = AddStrings(ALeft, ARight);
+break;
+default:
+
+ UnhandledOperationException(E, "Add", ALeft, ARight  );
+ f = Unassigned();
+break;
+}
+
+break;
+}
+ Elrevia.Delphi.Units.System.sj = null;
+}
+return f;
+}
+
+private static object AddDecimals(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ // Decimal overflow throws whether or not the expression is unchecked. That exception is what
+ // passes the operation on to the double path.
+ f = (decimal)(unchecked(ToDecimal(ALeft) + ToDecimal(ARight)));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = AddDoubles(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object AddInt64s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (long)checked(ToInt64(ALeft) + ToInt64(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = AddDecimals(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object AddUInt64s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (ulong)checked(ToUInt64(ALeft) + ToUInt64(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = AddDecimals(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object AddInt32s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ // On overflow the sum is retried in the next wider type: Int32, then Int64, then decimal, then
+ // double. For example, int.MaxValue + 1 comes back as the long 2147483648.
+ f = (int)checked(ToInt32(ALeft) + ToInt32(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = AddInt64s(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object AddUInt32s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ // Unsigned sums widen to UInt64 and then to decimal, joining the signed chain there.
+ f = (uint)checked(ToUInt32(ALeft) + ToUInt32(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = AddUInt64s(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object SubtractDoubles(object ALeft, object ARight)
+{
+object f;
+double LResult = default(double);
+try
+{
+double VLResult = ToDouble(ALeft) - ToDouble(ARight)
+
+;
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ LResult = VLResult;
+ f = LResult;
+}
+catch (Exception E)
+{
+ Elrevia.Delphi.Units.System.sj = E;
+{
+ UnhandledOperationException(E, "Subtract", ALeft, ARight  );
+ f = Unassigned();
+}
+ Elrevia.Delphi.Units.System.sj = null;
+}
+return f;
+}
+
+private static object SubtractDecimals(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (decimal)(unchecked(ToDecimal(ALeft) - ToDecimal(ARight)));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = SubtractDoubles(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object SubtractInt64s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (long)checked(ToInt64(ALeft) - ToInt64(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = SubtractDecimals(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object SubtractUInt64s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (ulong)checked(ToUInt64(ALeft) - ToUInt64(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = SubtractDecimals(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object SubtractInt32s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (int)checked(ToInt32(ALeft) - ToInt32(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = SubtractInt64s(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object SubtractUInt32s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ // A result below zero overflows both UInt32 and UInt64, so 1 - 2 only succeeds in decimal, as -1.
+ f = (uint)checked(ToUInt32(ALeft) - ToUInt32(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = SubtractUInt64s(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object MultiplyDoubles(object ALeft, object ARight)
+{
+object f;
+double LResult = default(double);
+try
+{
+double VLResult = ToDouble(ALeft) * ToDouble(ARight)
+
+;
+// 1e200 * 1e200 is infinite and so is reported as a failed Multiply. Subtraction, multiplication
+// and division have no string fallback.
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ LResult = VLResult;
+ f = LResult;
+}
+catch (Exception E)
+{
+ Elrevia.Delphi.Units.System.sj = E;
+{
+ UnhandledOperationException(E, "Multiply", ALeft, ARight  );
+ f = Unassigned();
+}
+ Elrevia.Delphi.Units.System.sj = null;
+}
+return f;
+}
+
+private static object MultiplyDecimals(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (decimal)(unchecked(ToDecimal(ALeft) * ToDecimal(ARight)));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = MultiplyDoubles(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object MultiplyInt64s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (long)checked(ToInt64(ALeft) * ToInt64(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = MultiplyDecimals(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object MultiplyUInt64s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (ulong)checked(ToUInt64(ALeft) * ToUInt64(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = MultiplyDecimals(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object MultiplyInt32s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (int)checked(ToInt32(ALeft) * ToInt32(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = MultiplyInt64s(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object MultiplyUInt32s(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (uint)checked(ToUInt32(ALeft) * ToUInt32(ARight));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = MultiplyUInt64s(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object DivideDoubles(object ALeft, object ARight)
+{
+object f;
+double VLDouble;
+double LResult = default(double);
+try
+{
+{
+
+ VLDouble = ToDouble(ARight);
+// Dividing a double by zero gives an infinity or NaN instead of throwing, so zero is tested first.
+// Anything raised by the error call is caught below and reported as a failed Divide.
+if ( VLDouble == 0.0  )
+    VarDivideByZeroError(  );
+
+double VLResult = ToDouble(ALeft) / VLDouble
+
+
+
+;
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ LResult = VLResult;
+ f = LResult;
+}
+}
+catch (Exception E)
+{
+ Elrevia.Delphi.Units.System.sj = E;
+{
+ UnhandledOperationException(E, "Divide", ALeft, ARight  );
+ f = Unassigned();
+}
+ Elrevia.Delphi.Units.System.sj = null;
+}
+return f;
+}
+
+private static object DivideDecimals(object ALeft, object ARight)
+{
+object f;
+try
+{
+{
+ f = (decimal)(unchecked(ToDecimal(ALeft) / ToDecimal(ARight)));
+}
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = DivideDoubles(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object DivideInt64s(object ALeft, object ARight)
+{
+object f;
+try
+{
+double VLDouble1 = (double)ToInt64(ALeft);
+if ( double.IsNaN(VLDouble1) || double.IsInfinity(VLDouble1)  )
+    throw new OverflowException();
+
+double VLDouble2 = (double)ToInt64(ARight);
+if ( double.IsNaN(VLDouble2) || double.IsInfinity(VLDouble2)  )
+    throw new OverflowException();
+
+double VLResult = VLDouble1 / VLDouble2
+
+;
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ f = VLResult;
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = DivideDecimals(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object DivideUInt64s(object ALeft, object ARight)
+{
+object f;
+try
+{
+double VLDouble1 = (double)ToUInt64(ALeft);
+if ( double.IsNaN(VLDouble1) || double.IsInfinity(VLDouble1)  )
+    throw new OverflowException();
+
+double VLDouble2 = (double)ToUInt64(ARight);
+if ( double.IsNaN(VLDouble2) || double.IsInfinity(VLDouble2)  )
+    throw new OverflowException();
+
+double VLResult = VLDouble1 / VLDouble2
+
+;
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ f = VLResult;
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = DivideDecimals(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+private static object DivideInt32s(object ALeft, object ARight)
+{
+object f;
+try
+{
+// Integer operands are always divided as doubles, so 7 / 2 gives 3.5, not 3. A zero divisor yields
+// an infinity or NaN, which becomes OverflowException and walks the Int64, decimal and double
+// paths until the zero test in DivideDoubles reports it.
+double VLResult = (double)ToInt32(ALeft) / (double) ToInt32(ARight)
+
+
+
+;
+if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
+    throw new OverflowException();
+
+ f = VLResult;
+}
+catch (Exception E)
+{
+object LException;
+ LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
+{
+ Elrevia.Delphi.Units.System.sj = LException;
+ f = DivideInt64s(ALeft, ARight);
+ Elrevia.Delphi.Units.System.sj = null;
+}
+}
+return f;
+}
+
+}
+
+}

@@ -1,0 +1,14 @@
+using System;
+using Sys = System;
+using Elrevia.Delphi.Units;
+using Elrevia.Vcl.Units;
+using Elrevia.Delphi;
+using Elrevia.Vcl;
+namespace Elrevia.Vcl
+{
+	/// <summary>
+	/// Windows procedure prototype
+	/// </summary>
+	[return: THandle()]
+	public delegate IntPtr TFNWndProc([THandle()]IntPtr p1, uint p2, [THandle()]IntPtr p3, [THandle()]IntPtr p4);
+}
