@@ -2048,6 +2048,24 @@ Value, CurrSymbol});
 			return result;
 		}
 
+		/// <summary>
+		/// True when a command-line argument is the switch: its name after a '-' or '/'.
+		/// </summary>
+		public static bool FindCmdLineSwitch([In] string Switch, bool IgnoreCase)
+		{
+			string[] args = Environment.GetCommandLineArgs();
+			for(int index = 1; index < args.Length; index++)
+			{
+				string arg = args[index];
+				if(arg.Length > 1 && (arg[0] == '-' || arg[0] == '/') &&
+					string.Compare(arg.Substring(1), Switch, IgnoreCase, CultureInfo.InvariantCulture) == 0)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
 		internal static void InitPlatformId()
 		{
 			SysUtils.Win32Platform = (int) Environment.OSVersion.Platform;
@@ -2124,10 +2142,10 @@ Value, CurrSymbol});
 					{
 						// The per-user key is checked before the machine-wide key. Only the first
 						// key that exists is read.
-						RegistryKey key = Registry.CurrentUser.OpenSubKey("Software\\Elrevia\\Locales", false);
+						RegistryKey key = Microsoft.Win32.Registry.CurrentUser.OpenSubKey("Software\\Elrevia\\Locales", false);
 						if(key == null)
 						{
-							key = Registry.LocalMachine.OpenSubKey("Software\\Elrevia\\Locales", false);
+							key = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Software\\Elrevia\\Locales", false);
 						}
 						if(key != null)
 						{
