@@ -49,7 +49,7 @@ namespace Tests
 		{
 			Assert.Equal("Foo", SysUtils.StringReplace("Foo.dll", ".dll", "", default(TReplaceFlags)));
 			Assert.Equal("xAa", SysUtils.StringReplace("aAa", "a", "x", default(TReplaceFlags)));
-			Assert.Equal("axa", SysUtils.StringReplace("aAa", "a", "x", TReplaceFlags.rfReplaceAll));
+			Assert.Equal("xAx", SysUtils.StringReplace("aAa", "a", "x", TReplaceFlags.rfReplaceAll));
 			Assert.Equal("xxx", SysUtils.StringReplace("aAa", "a", "x", TReplaceFlags.rfReplaceAll | TReplaceFlags.rfIgnoreCase));
 		}
 
@@ -91,6 +91,8 @@ namespace Tests
 			Assert.False(SysUtils.TryStrToInt("1 ", out i));
 			ulong ul;
 			Assert.False(SysUtils.TryStrToUInt64("-1", out ul));
+			uint u;
+			Assert.False(SysUtils.TryStrToLongWord("-5", out u));
 			Currency c;
 			Assert.False(SysUtils.TryStrToCurr("1e30", out c, Inv));
 		}
@@ -218,10 +220,11 @@ namespace Tests
 		public void LocaleOverrideFromRegistrySetsUICulture()
 		{
 			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Example.exe");
-			RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Elrevia\Locales");
+			RegistryKey key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(@"Software\Elrevia\Locales");
 			try
 			{
 				key.SetValue(exe, "de-DE");
+				key.Flush();
 				var start = new ProcessStartInfo("mono", "\"" + exe + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
 				using (Process process = Process.Start(start))
 				{

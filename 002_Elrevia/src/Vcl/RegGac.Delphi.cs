@@ -342,7 +342,7 @@ object LException;
 return f;
 }
 
-private static object NegateOrBoolean(object AValue)
+private static object NegateAsDouble(object AValue)
 {
 object f;
 double LResult = default(double);
@@ -391,7 +391,7 @@ catch (Exception E1)
 return f;
 }
 
-private static object NegateInteger(object AValue)
+private static object NegateUInt64(object AValue)
 {
 object f;
 double LResult = default(double);
@@ -417,7 +417,7 @@ else
 return f;
 }
 
-private static object AddStrings(object ALeft, object ARight)
+private static object AddString(object ALeft, object ARight)
 {
 object f;
 try
@@ -440,7 +440,7 @@ catch (Exception E)
 return f;
 }
 
-private static object AddDoubles(object ALeft, object ARight)
+private static object AddDouble(object ALeft, object ARight)
 {
 object f;
 double LResult = default(double);
@@ -467,7 +467,7 @@ switch (VarType(ALeft) )
 {
 case 8  :
 case 22  :
- f = AddStrings(ALeft, ARight);
+ f = AddString(ALeft, ARight);
 break;
 default:
 
@@ -475,7 +475,7 @@ switch (VarType(ARight) )
 {
 case 8  :
 case 22  :
- f = AddStrings(ALeft, ARight);
+ f = AddString(ALeft, ARight);
 break;
 default:
 
@@ -491,7 +491,7 @@ break;
 return f;
 }
 
-private static object AddDecimals(object ALeft, object ARight)
+private static object AddDecimal(object ALeft, object ARight)
 {
 object f;
 try
@@ -508,14 +508,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = AddDoubles(ALeft, ARight);
+ f = AddDouble(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object AddInt64s(object ALeft, object ARight)
+private static object AddInt64(object ALeft, object ARight)
 {
 object f;
 try
@@ -530,14 +530,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = AddDecimals(ALeft, ARight);
+ f = AddDecimal(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object AddUInt64s(object ALeft, object ARight)
+private static object AddUInt64(object ALeft, object ARight)
 {
 object f;
 try
@@ -552,14 +552,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = AddDecimals(ALeft, ARight);
+ f = AddDecimal(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object AddInt32s(object ALeft, object ARight)
+private static object AddInt32(object ALeft, object ARight)
 {
 object f;
 try
@@ -576,14 +576,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = AddInt64s(ALeft, ARight);
+ f = AddInt64(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object AddUInt32s(object ALeft, object ARight)
+private static object AddUInt32(object ALeft, object ARight)
 {
 object f;
 try
@@ -599,14 +599,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = AddUInt64s(ALeft, ARight);
+ f = AddUInt64(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object SubtractDoubles(object ALeft, object ARight)
+private static object SubtractDouble(object ALeft, object ARight)
 {
 object f;
 double LResult = default(double);
@@ -633,7 +633,7 @@ catch (Exception E)
 return f;
 }
 
-private static object SubtractDecimals(object ALeft, object ARight)
+private static object SubtractDecimal(object ALeft, object ARight)
 {
 object f;
 try
@@ -648,14 +648,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = SubtractDoubles(ALeft, ARight);
+ f = SubtractDouble(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object SubtractInt64s(object ALeft, object ARight)
+private static object SubtractInt64(object ALeft, object ARight)
 {
 object f;
 try
@@ -670,14 +670,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = SubtractDecimals(ALeft, ARight);
+ f = SubtractDecimal(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object SubtractUInt64s(object ALeft, object ARight)
+private static object SubtractUInt64(object ALeft, object ARight)
 {
 object f;
 try
@@ -692,14 +692,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = SubtractDecimals(ALeft, ARight);
+ f = SubtractDecimal(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object SubtractInt32s(object ALeft, object ARight)
+private static object SubtractInt32(object ALeft, object ARight)
 {
 object f;
 try
@@ -714,14 +714,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = SubtractInt64s(ALeft, ARight);
+ f = SubtractInt64(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object SubtractUInt32s(object ALeft, object ARight)
+private static object SubtractUInt32(object ALeft, object ARight)
 {
 object f;
 try
@@ -737,14 +737,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = SubtractUInt64s(ALeft, ARight);
+ f = SubtractUInt64(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object MultiplyDoubles(object ALeft, object ARight)
+private static object MultiplyDouble(object ALeft, object ARight)
 {
 object f;
 double LResult = default(double);
@@ -773,7 +773,7 @@ catch (Exception E)
 return f;
 }
 
-private static object MultiplyDecimals(object ALeft, object ARight)
+private static object MultiplyDecimal(object ALeft, object ARight)
 {
 object f;
 try
@@ -788,14 +788,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = MultiplyDoubles(ALeft, ARight);
+ f = MultiplyDouble(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object MultiplyInt64s(object ALeft, object ARight)
+private static object MultiplyInt64(object ALeft, object ARight)
 {
 object f;
 try
@@ -810,14 +810,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = MultiplyDecimals(ALeft, ARight);
+ f = MultiplyDecimal(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object MultiplyUInt64s(object ALeft, object ARight)
+private static object MultiplyUInt64(object ALeft, object ARight)
 {
 object f;
 try
@@ -832,14 +832,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = MultiplyDecimals(ALeft, ARight);
+ f = MultiplyDecimal(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object MultiplyInt32s(object ALeft, object ARight)
+private static object MultiplyInt32(object ALeft, object ARight)
 {
 object f;
 try
@@ -854,14 +854,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = MultiplyInt64s(ALeft, ARight);
+ f = MultiplyInt64(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object MultiplyUInt32s(object ALeft, object ARight)
+private static object MultiplyUInt32(object ALeft, object ARight)
 {
 object f;
 try
@@ -876,14 +876,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = MultiplyUInt64s(ALeft, ARight);
+ f = MultiplyUInt64(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object DivideDoubles(object ALeft, object ARight)
+private static object DivideDouble(object ALeft, object ARight)
 {
 object f;
 double VLDouble;
@@ -922,7 +922,7 @@ catch (Exception E)
 return f;
 }
 
-private static object DivideDecimals(object ALeft, object ARight)
+private static object DivideDecimal(object ALeft, object ARight)
 {
 object f;
 try
@@ -937,14 +937,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = DivideDoubles(ALeft, ARight);
+ f = DivideDouble(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object DivideInt64s(object ALeft, object ARight)
+private static object DivideInt64(object ALeft, object ARight)
 {
 object f;
 try
@@ -971,14 +971,14 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = DivideDecimals(ALeft, ARight);
+ f = DivideDecimal(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object DivideUInt64s(object ALeft, object ARight)
+private static object DivideUInt64(object ALeft, object ARight)
 {
 object f;
 try
@@ -1005,21 +1005,21 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = DivideDecimals(ALeft, ARight);
+ f = DivideDecimal(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }
 return f;
 }
 
-private static object DivideInt32s(object ALeft, object ARight)
+private static object DivideInt32(object ALeft, object ARight)
 {
 object f;
 try
 {
 // Integer operands are always divided as doubles, so 7 / 2 gives 3.5, not 3. A zero divisor yields
 // an infinity or NaN, which becomes OverflowException and walks the Int64, decimal and double
-// paths until the zero test in DivideDoubles reports it.
+// paths until the zero test in DivideDouble reports it.
 double VLResult = (double)ToInt32(ALeft) / (double) ToInt32(ARight)
 
 
@@ -1036,7 +1036,7 @@ object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
  Elrevia.Delphi.Units.System.sj = LException;
- f = DivideInt64s(ALeft, ARight);
+ f = DivideInt64(ALeft, ARight);
  Elrevia.Delphi.Units.System.sj = null;
 }
 }

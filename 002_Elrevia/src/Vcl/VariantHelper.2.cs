@@ -208,7 +208,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Increment([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
@@ -216,7 +215,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Decrement([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
@@ -319,7 +317,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_UnaryNegation([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
@@ -385,7 +382,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_UnaryPlus([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
@@ -424,7 +420,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Addition([System.Runtime.InteropServices.InAttribute][Variant]System.Object ALeft, [System.Runtime.InteropServices.InAttribute][Variant]System.Object ARight)
@@ -495,7 +490,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Subtraction([System.Runtime.InteropServices.InAttribute][Variant]System.Object ALeft, [System.Runtime.InteropServices.InAttribute][Variant]System.Object ARight)
@@ -569,7 +563,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Multiply([System.Runtime.InteropServices.InAttribute][Variant]System.Object ALeft, [System.Runtime.InteropServices.InAttribute][Variant]System.Object ARight)
@@ -618,7 +611,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Division([System.Runtime.InteropServices.InAttribute][Variant]System.Object ALeft, [System.Runtime.InteropServices.InAttribute][Variant]System.Object ARight)
@@ -721,7 +713,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Modulus([System.Runtime.InteropServices.InAttribute][Variant]System.Object ALeft, [System.Runtime.InteropServices.InAttribute][Variant]System.Object ARight)
@@ -771,7 +762,6 @@ public partial class VariantHelper: TClassHelperBase{
       return Result;
     }
 
-    [SpecialName()]
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_LogicalNot([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)

@@ -1008,7 +1008,7 @@ namespace Elrevia.Vcl
                     case 1: /* Type: Null */
                         // Null converts to a zero TDateTime only when NullStrictConvert is false,
                         // which is not the default.
-                        if (NullStrictConvert) VarTypeNullCastError(5);
+                        if (NullStrictConvert) VarTypeNullCastError(7);
                         break;
                     case 2: /* Type: Int16 */
                         // A number is taken directly as a day count, with the fraction as time of

@@ -683,9 +683,9 @@ public partial class VariantHelper : TClassHelperBase
 			break;
 		case TSimpleType.stNul:
 			Result = false;
-			if (NullEqualityRule != TNullCompareRule.ncrError)
+			if (NullMagnitudeRule != TNullCompareRule.ncrError)
 			{
-				if (NullEqualityRule == TNullCompareRule.ncrLoose)
+				if (NullMagnitudeRule == TNullCompareRule.ncrLoose)
 				{
 					// Under the loose rule, null sorts before any non-null value.
 					if ((LeftType == 1) && (RightType != 1))
@@ -785,9 +785,9 @@ public partial class VariantHelper : TClassHelperBase
 			break;
 		case TSimpleType.stNul:
 			Result = false;
-			if (NullEqualityRule != TNullCompareRule.ncrError)
+			if (NullMagnitudeRule != TNullCompareRule.ncrError)
 			{
-				if (NullEqualityRule == TNullCompareRule.ncrLoose)
+				if (NullMagnitudeRule == TNullCompareRule.ncrLoose)
 				{
 					// Under the loose rule, a null left side is at most anything, including
 					// another null.
@@ -915,9 +915,9 @@ public partial class VariantHelper : TClassHelperBase
 			break;
 		case TSimpleType.stNul:
 			Result = false;
-			if (NullEqualityRule != TNullCompareRule.ncrError)
+			if (NullMagnitudeRule != TNullCompareRule.ncrError)
 			{
-				if (NullEqualityRule == TNullCompareRule.ncrLoose)
+				if (NullMagnitudeRule == TNullCompareRule.ncrLoose)
 				{
 					// Under the loose rule, a non-null value is greater than null.
 					if ((LeftType != 1) && (RightType == 1))
@@ -1013,9 +1013,9 @@ public partial class VariantHelper : TClassHelperBase
 			break;
 		case TSimpleType.stNul:
 			Result = false;
-			if (NullEqualityRule != TNullCompareRule.ncrError)
+			if (NullMagnitudeRule != TNullCompareRule.ncrError)
 			{
-				if (NullEqualityRule == TNullCompareRule.ncrLoose)
+				if (NullMagnitudeRule == TNullCompareRule.ncrLoose)
 				{
 					// Under the loose rule, every value, including another null, is at least a
 					// null right side.

@@ -545,7 +545,7 @@ namespace Elrevia.Vcl
 			DBNull result = DBNull.Value;
 			if (!(AObject is DBNull) && NullStrictConvert)
 			{
-				VarTypeNullCastError(5);
+				VarTypeCastError(VarType(AObject), 1);
 			}
 			return result;
 		}
@@ -569,7 +569,7 @@ namespace Elrevia.Vcl
 			{
 				// Reported with 2 as the target variant type so the error names the 16-bit type
 				// rather than 32-bit.
-				UnhandledConversionException(E, VarTypeOf(AObject), 2);
+				UnhandledConversionException(E, VarType(AObject), 2);
 				result = 0;
 			}
 			return result;
@@ -581,7 +581,7 @@ namespace Elrevia.Vcl
 			int result = 0;
 			try
 			{
-				int LType = VarTypeOf(AObject);
+				int LType = VarType(AObject);
 				switch (LType)
 				{
 					case 0:
@@ -741,7 +741,7 @@ namespace Elrevia.Vcl
 			{
 				// All failures, including the explicit OverflowException throws above, are
 				// reported through one path with 3 as the target variant type.
-				UnhandledConversionException(E, VarTypeOf(AObject), 3);
+				UnhandledConversionException(E, VarType(AObject), 3);
 			}
 			return result;
 		}
@@ -763,7 +763,7 @@ namespace Elrevia.Vcl
 			}
 			catch (Exception E)
 			{
-				UnhandledConversionException(E, VarTypeOf(AObject), 4);
+				UnhandledConversionException(E, VarType(AObject), 4);
 				result = 0.0f;
 			}
 			return result;

@@ -112,7 +112,7 @@ namespace Elrevia.Delphi.Units
 			for (; LIndex < LLength; LIndex++)
 			{
 				int LDigit = global::System.Uri.IsHexDigit(S[LIndex]) ? global::System.Uri.FromHex(S[LIndex]) : 99;
-				if (LDigit >= LBase || LValue > (LMax - (ulong)LDigit) / LBase)
+				if (LDigit >= LBase || (ulong)LDigit > LMax || LValue > (LMax - (ulong)LDigit) / LBase)
 					break;
 				LValue = LValue * LBase + (ulong)LDigit;
 			}

@@ -295,7 +295,7 @@ namespace RegGac.Units
             // regasm lives in the runtime directory of the current CLR, so COM registration
             // targets that runtime.
             string AspnetcompilerExe = Elrevia.Vcl.Units.SysUtils.IncludeTrailingPathDelimiter(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory()) + "regasm.exe";
-            // If the SDK value is missing, the path degrades to a relative "bin\gacutil.exe".
+            // If the SDK value is missing, the path degrades to a lone path delimiter and "bin\gacutil.exe".
             string GacutilExe = Elrevia.Vcl.Units.SysUtils.IncludeTrailingPathDelimiter(GetSDKPath()) + @"bin\gacutil.exe";
             Elrevia.Vcl.TStringList FBuild = new TStringList();
             try
