@@ -26,8 +26,6 @@ namespace Elrevia.Vcl.Units
 		private static readonly Dictionary<long, TKey> FKeys = new Dictionary<long, TKey>();
 		private static readonly Dictionary<string, string> FLoaded = new Dictionary<string, string>();
 		private static long FLastHandle = 0x1000;
-		// The A functions use the ANSI code page and the W functions UTF-16, by the character size.
-		private static readonly Encoding FText = Marshal.SystemDefaultCharSize == 2 ? Encoding.Unicode : Encoding.Default;
 
 		/// <summary>
 		/// The predefined roots 0x80000000 (classes root) to 0x80000005 (current config), sign
@@ -108,7 +106,7 @@ namespace Elrevia.Vcl.Units
 				return (byte[])LValue;
 			}
 			AType = (AKey.GetValueKind(AName) == RegistryValueKind.ExpandString) ? 2u : 1u;
-			return FText.GetBytes(LValue + "\0");
+			return Elrevia.Delphi.Units.System.PlatformBytesOf(LValue + "\0");
 		}
 
 		private static void SetValue(RegistryKey AKey, string AName, uint AType, byte[] AData, int ACount)
@@ -117,7 +115,7 @@ namespace Elrevia.Vcl.Units
 			if (ACount > 0)
 				Array.Copy(AData, LData, ACount);
 			if (AType == 1 || AType == 2)
-				AKey.SetValue(AName, FText.GetString(LData).TrimEnd('\0'), (AType == 2) ? RegistryValueKind.ExpandString : RegistryValueKind.String);
+				AKey.SetValue(AName, Elrevia.Delphi.Units.System.PlatformStringOf(LData).TrimEnd('\0'), (AType == 2) ? RegistryValueKind.ExpandString : RegistryValueKind.String);
 			else if (AType == 4)
 				AKey.SetValue(AName, BitConverter.ToInt32(LData, 0), RegistryValueKind.DWord);
 			else

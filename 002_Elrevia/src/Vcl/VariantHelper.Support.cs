@@ -242,15 +242,9 @@ namespace Elrevia.Vcl
 			return Result;
 		}
 
-		private static double Finite(double AValue)
-		{
-			if (double.IsNaN(AValue) || double.IsInfinity(AValue)) throw new OverflowException();
-			return AValue;
-		}
-
 		private static object DivideUInt32(object ALeft, object ARight)
 		{
-			try { return Finite((double)ToUInt32(ALeft) / ToUInt32(ARight)); }
+			try { return Units.SysUtils.CheckFinite((double)ToUInt32(ALeft) / ToUInt32(ARight)); }
 			catch (Exception E) { return Widen(E, DivideUInt64, ALeft, ARight); }
 		}
 
@@ -338,7 +332,7 @@ namespace Elrevia.Vcl
 			{
 				double LDivisor = ToDouble(ARight);
 				if (LDivisor == 0.0) VarDivideByZeroError();
-				return Finite(ToDouble(ALeft) % LDivisor);
+				return Units.SysUtils.CheckFinite(ToDouble(ALeft) % LDivisor);
 			}
 			catch (Exception E)
 			{

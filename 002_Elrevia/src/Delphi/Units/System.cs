@@ -187,13 +187,18 @@ namespace Elrevia.Delphi.Units
 		public static string PlatformStringOf(byte[] Value)
 		{
 			if (Value == null) return "";
-			return (global::System.Runtime.InteropServices.Marshal.SystemDefaultCharSize == 2 ? global::System.Text.Encoding.Unicode : global::System.Text.Encoding.Default).GetString(Value);
+			return PlatformEncoding.GetString(Value);
 		}
 
 		public static byte[] PlatformBytesOf(string Value)
 		{
 			if (Value == null) return null;
-			return (global::System.Runtime.InteropServices.Marshal.SystemDefaultCharSize == 2 ? global::System.Text.Encoding.Unicode : global::System.Text.Encoding.Default).GetBytes(Value);
+			return PlatformEncoding.GetBytes(Value);
+		}
+
+		private static global::System.Text.Encoding PlatformEncoding
+		{
+			get { return global::System.Runtime.InteropServices.Marshal.SystemDefaultCharSize == 2 ? global::System.Text.Encoding.Unicode : global::System.Text.Encoding.Default; }
 		}
 	}
 }

@@ -1222,7 +1222,7 @@ Value, CurrSymbol});
 			return result;
 		}
 
-		private static double CheckFinite(double Value)
+		internal static double CheckFinite(double Value)
 		{
 			if(double.IsNaN(Value) || double.IsInfinity(Value))
 			{
