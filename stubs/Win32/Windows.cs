@@ -148,33 +148,49 @@ namespace Elrevia.Vcl.Units
 		}
 
 		/// <summary>
-		/// Replaces the key's values and subkeys with those of the file.
+		/// Replaces the values and subkeys of AParent's subkey ASubKey (AParent itself when null,
+		/// created when missing) with those of the file. The file is read whole first: one not in
+		/// the format gives 1009 and nothing changes.
 		/// </summary>
-		private static int RestoreFile(RegistryKey AKey, string AFileName)
+		private static int RestoreFile(RegistryKey AParent, string ASubKey, string AFileName)
 		{
-			string[] LLines = File.ReadAllLines(AFileName);
-			RegistryKey LKey = AKey;
-			foreach (string LName in AKey.GetSubKeyNames())
-				AKey.DeleteSubKeyTree(LName);
-			foreach (string LName in AKey.GetValueNames())
-				AKey.DeleteValue(LName);
-			foreach (string LLine in LLines)
+			List<Tuple<string, string, uint, byte[]>> LLines = new List<Tuple<string, string, uint, byte[]>>();
+			string LPath = null;
+			uint LType;
+			foreach (string LLine in File.ReadAllLines(AFileName))
 			{
-				if (LLine.StartsWith("["))
+				string[] LParts = LLine.Split(new char[] { ' ' }, 3);
+				if (LLine.StartsWith("[") && LLine.EndsWith("]"))
+					LLines.Add(Tuple.Create(LPath = LLine.Substring(1, LLine.Length - 2), (string)null, 0u, (byte[])null));
+				else if (LPath == null || LParts.Length < 3 || !uint.TryParse(LParts[0], out LType))
+					return 1009;
+				else
+					try { LLines.Add(Tuple.Create(LPath, LParts[2], LType, Convert.FromBase64String(LParts[1]))); }
+					catch (FormatException) { return 1009; }
+			}
+			if (LPath == null)
+				return 1009;
+			RegistryKey LRoot = (ASubKey == null) ? AParent : AParent.CreateSubKey(ASubKey);
+			RegistryKey LKey = LRoot;
+			foreach (string LName in LRoot.GetSubKeyNames())
+				LRoot.DeleteSubKeyTree(LName);
+			foreach (string LName in LRoot.GetValueNames())
+				LRoot.DeleteValue(LName);
+			foreach (Tuple<string, string, uint, byte[]> LLine in LLines)
+			{
+				if (LLine.Item2 == null)
 				{
-					if (LKey != AKey)
+					if (LKey != LRoot)
 						LKey.Close();
-					LKey = (LLine == "[]") ? AKey : AKey.CreateSubKey(LLine.Substring(1, LLine.Length - 2));
+					LKey = (LLine.Item1 == "") ? LRoot : LRoot.CreateSubKey(LLine.Item1);
 				}
 				else
-				{
-					string[] LParts = LLine.Split(new char[] { ' ' }, 3);
-					byte[] LData = Convert.FromBase64String(LParts[1]);
-					SetValue(LKey, LParts[2], uint.Parse(LParts[0]), LData, LData.Length);
-				}
+					SetValue(LKey, LLine.Item2, LLine.Item3, LLine.Item4, LLine.Item4.Length);
 			}
-			if (LKey != AKey)
+			if (LKey != LRoot)
 				LKey.Close();
+			if (LRoot != AParent)
+				LRoot.Close();
 			return 0;
 		}
 
@@ -239,16 +255,18 @@ namespace Elrevia.Vcl.Units
 		}
 
 		/// <summary>
-		/// Deletes one key; a key that still has subkeys is refused with 5.
+		/// Deletes one key through any open handle, whatever its access, as Win32 does; a key that
+		/// still has subkeys is refused with 5.
 		/// </summary>
 		public static int RegDeleteKey(IntPtr hKey, string lpSubKey)
 		{
-			return Use(hKey, true, (K, R) =>
+			return Use(hKey, false, (K, R) =>
 			{
 				using (RegistryKey LSub = R.OpenSubKey(lpSubKey))
 					if (LSub == null || LSub.SubKeyCount > 0)
 						return (LSub == null) ? 2 : 5;
-				R.DeleteSubKey(lpSubKey);
+				using (RegistryKey LParent = K.Writable ? null : RegistryKey.OpenBaseKey(K.Hive, RegistryView.Default).OpenSubKey(K.Path, true))
+					(LParent ?? R).DeleteSubKey(lpSubKey);
 				return 0;
 			});
 		}
@@ -360,11 +378,10 @@ namespace Elrevia.Vcl.Units
 		{
 			return Use(hKey, true, (K, R) =>
 			{
-				int LResult;
-				using (RegistryKey LSub = R.CreateSubKey(lpSubKey))
-					LResult = RestoreFile(LSub, lpFile);
-				lock (FLoaded)
-					FLoaded[K.Hive + "\\" + SubPath(K, lpSubKey).ToLowerInvariant()] = lpFile;
+				int LResult = RestoreFile(R, lpSubKey, lpFile);
+				if (LResult == 0)
+					lock (FLoaded)
+						FLoaded[K.Hive + "\\" + SubPath(K, lpSubKey).ToLowerInvariant()] = lpFile;
 				return LResult;
 			});
 		}
@@ -405,7 +422,7 @@ namespace Elrevia.Vcl.Units
 
 		public static int RegRestoreKey(IntPtr hKey, string lpFile, uint dwFlags)
 		{
-			return Use(hKey, true, (K, R) => RestoreFile(R, lpFile));
+			return Use(hKey, true, (K, R) => RestoreFile(R, null, lpFile));
 		}
 
 		public static int RegSaveKey(IntPtr hKey, string lpFile, IntPtr lpSecurityAttributes)

@@ -131,13 +131,18 @@ namespace Tests
 			Reg.CloseKey();
 			Assert.True(Reg.DeleteKey(Root + @"\l"));
 			Assert.False(Reg.KeyExists(Root + @"\l"));
+			Assert.True(Reg.CreateKey(Root + @"\ro\Child") && Reg.OpenKeyReadOnly(Root + @"\ro"));
+			Assert.True(Reg.DeleteKey("Child"));
+			Reg.CloseKey();
+			Assert.True(Reg.DeleteKey(Root + @"\ro"));
+			Assert.False(Reg.KeyExists(Root + @"\ro"));
 		}
 
 		// E19
 		[Fact]
 		public void HiveFilesAndConnect()
 		{
-			string LFile = Path.GetTempFileName(), LBackup = LFile + ".bak";
+			string LFile = Path.GetTempFileName(), LBackup = LFile + ".bak", LBad = LFile + ".txt";
 			try
 			{
 				Assert.True(Reg.OpenKey(Root + @"\h\sub", true));
@@ -160,6 +165,11 @@ namespace Tests
 				Assert.True(Reg.ReplaceKey(Root + @"\r", LFile, LBackup));
 				Assert.True(Reg.OpenKey(Root + @"\r", false) && Reg.ReadString("s") == "changed");
 				Assert.True(File.Exists(LBackup));
+				File.WriteAllText(LBad, "hello world");
+				Assert.False(Reg.RestoreKey(Root + @"\r", LBad) || Reg.ReplaceKey(Root + @"\r", LBad, LBackup));
+				Assert.False(Reg.LoadKey(Root + @"\bad", LBad) || Reg.LoadKey(Root + @"\bad", LBad + ".missing"));
+				Assert.False(Reg.KeyExists(Root + @"\bad"));
+				Assert.True(Reg.OpenKey(Root + @"\r", false) && Reg.ReadString("s") == "changed" && Reg.KeyExists("sub"));
 				Assert.False(Reg.RegistryConnect(@"\\no-such-host"));
 				Assert.True(Reg.RegistryConnect(@"\\" + Environment.MachineName));
 				Assert.NotEqual(THandleHelper.op_Implicit(0x80000001u), Reg.RootKey);
@@ -169,6 +179,7 @@ namespace Tests
 			{
 				File.Delete(LFile);
 				File.Delete(LBackup);
+				File.Delete(LBad);
 			}
 		}
 
