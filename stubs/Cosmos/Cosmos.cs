@@ -20,11 +20,11 @@ namespace Cosmos.Sys
 {
     public class Boot
     {
-        internal static bool Booted;
-
+        /// <summary>
+        /// The host process is already running, so there is nothing to boot.
+        /// </summary>
         public void Execute()
         {
-            Booted = true;
         }
     }
 }
