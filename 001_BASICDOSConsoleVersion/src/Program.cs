@@ -42,9 +42,8 @@ namespace BASIC_DOS_Console_Version
             Console.WriteLine("to complete the install.");
             Console.WriteLine("Now, the system will direct you to the test mode.");
             Console.WriteLine("Press any key to access the test mode.");
-            // Console.Read consumes only one character, so the rest of a typed line is left for
-            // the ReadLine below.
-            Console.Read();
+            // ReadLine takes the whole typed line, key and Enter, so none of it is read as the name.
+            Console.ReadLine();
             Console.WriteLine();
             Console.WriteLine();
             Console.WriteLine("Please enter your username to logon into the system");
@@ -70,13 +69,13 @@ namespace BASIC_DOS_Console_Version
             Console.WriteLine("BUILD TYPE: RELEASE CANDIDATE");
             Console.WriteLine("BUILD NUMBER: 2791");
             Console.WriteLine("Press any key to continue...");
-            Console.Read();
+            Console.ReadLine();
             Console.WriteLine();
             Console.WriteLine("Going to do tests...");
             Console.WriteLine("Please allow 10 minutes to an hour to let the system do tests.");
             Console.WriteLine("Press any key to continue...");
             Console.WriteLine();
-            Console.Read();
+            Console.ReadLine();
             Console.Clear();
             bool nowTest = true;
             // Tracing is switched on before the heap and CPU calls so that they are recorded.

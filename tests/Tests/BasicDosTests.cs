@@ -9,7 +9,7 @@ namespace Tests
 {
     public class BasicDosTests
     {
-        // B1: started as a user starts it, a key and a name typed; the kernel greets the name, then traces its tests and idles.
+        // B1: started as a user starts it, a key and Enter, then a name typed; the kernel greets the name, then traces its tests and idles.
         [Fact]
         public void BootsGreetsUserAndTracesTests()
         {
@@ -25,7 +25,7 @@ namespace Tests
                     p.ErrorDataReceived += (s, e) => { lock (errors) errors.Append(e.Data).Append('\n'); };
                     p.BeginOutputReadLine();
                     p.BeginErrorReadLine();
-                    p.StandardInput.Write("kAlice\n\n\n");
+                    p.StandardInput.Write("k\nAlice\n\n\n");
                     p.StandardInput.Flush();
                     SpinWait.SpinUntil(() => Text(errors).Contains("CPU.DoTest()") && Text(output).Contains("Going to do tests"), 30000);
                 }
