@@ -136,7 +136,7 @@ namespace Tests
 		{
 			Assert.Equal("1234.57", SysUtils.FloatToStrF(1234.5678, TFloatFormat.ffFixed, 15, 2, Inv));
 			Assert.Equal("1,234.57", SysUtils.FloatToStrF(1234.5678, TFloatFormat.ffNumber, 15, 2, Inv));
-			Assert.Equal("1.235E+3", SysUtils.FloatToStrF(1234.5678, TFloatFormat.ffExponent, 4, 2, Inv));
+			Assert.Equal("1.235E+03", SysUtils.FloatToStrF(1234.5678, TFloatFormat.ffExponent, 4, 2, Inv));
 			Assert.Equal("0.5", SysUtils.FloatToStrF(0.5, TFloatFormat.ffGeneral, 15, 0, Inv));
 			Assert.Equal("(\u00a41,234.57)", SysUtils.FloatToStrF(-1234.5678, TFloatFormat.ffCurrency, 15, 2, Inv));
 			Assert.Equal("12.50", SysUtils.CurrToStrF((Currency)12.5, TFloatFormat.ffFixed, 2, Inv));

@@ -148,12 +148,16 @@ namespace Elrevia.Vcl {
         }
 
         /// <summary>
-        /// Safe to call more than once; only the first call closes the key. RootKey is not closed
-        /// here.
+        /// Safe to call more than once; only the first call closes the key, and the root key when
+        /// RegistryConnect opened it.
         /// </summary>
         public virtual void Dispose() {
             if (!this.Disposed_) {
                 CloseKey();
+                if (FCloseRootKey) {
+                    Elrevia.Vcl.Units.Windows.RegCloseKey(RootKey);
+                    FCloseRootKey = false;
+                }
                 System.GC.SuppressFinalize(FCurrentKey);
                 this.Disposed_ = (Boolean) (true);
             }
@@ -830,16 +834,16 @@ namespace Elrevia.Vcl {
         }
 
         /// <summary>
-        /// Writes exactly the bytes from PlatformBytesOf with no terminator added. A null result
-        /// writes a zero-length value.
+        /// Writes the bytes from PlatformBytesOf with the terminator that ReadString drops, so a null
+        /// value writes the terminator alone.
         /// </summary>
         public void WriteString([System.Runtime.InteropServices.In] String Name, [System.Runtime.InteropServices.In] String Value) {
-            byte[] Data = Elrevia.Delphi.Units.System.PlatformBytesOf(Value);
+            byte[] Data = Elrevia.Delphi.Units.System.PlatformBytesOf(Value + "\0");
             PutData(Name, Data, (Data != null) ? Data.Length : 0, TRegDataType.rdString);
         }
 
         public void WriteExpandString([System.Runtime.InteropServices.In] String Name, [System.Runtime.InteropServices.In] String Value) {
-            byte[] Data = Elrevia.Delphi.Units.System.PlatformBytesOf(Value);
+            byte[] Data = Elrevia.Delphi.Units.System.PlatformBytesOf(Value + "\0");
             PutData(Name, Data, (Data != null) ? Data.Length : 0, TRegDataType.rdExpandString);
         }
 

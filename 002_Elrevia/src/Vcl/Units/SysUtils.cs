@@ -1252,7 +1252,7 @@ Value, CurrSymbol});
 				{
 					Digits = 1;
 				}
-				formatString = "0." + DelphiSystem.StringOfChar('0', Precision - 1) + "E+0";
+				formatString = "0." + DelphiSystem.StringOfChar('0', Precision - 1) + "E+" + DelphiSystem.StringOfChar('0', Digits);
 			}
 			else
 			{
@@ -2190,6 +2190,7 @@ Value, CurrSymbol});
 									}
 								}
 							}
+							key.Close();
 						}
 					}
 					finally
