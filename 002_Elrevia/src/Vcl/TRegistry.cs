@@ -839,12 +839,12 @@ namespace Elrevia.Vcl {
         /// </summary>
         public void WriteString([System.Runtime.InteropServices.In] String Name, [System.Runtime.InteropServices.In] String Value) {
             byte[] Data = Elrevia.Delphi.Units.System.PlatformBytesOf(Value + "\0");
-            PutData(Name, Data, (Data != null) ? Data.Length : 0, TRegDataType.rdString);
+            PutData(Name, Data, Data.Length, TRegDataType.rdString);
         }
 
         public void WriteExpandString([System.Runtime.InteropServices.In] String Name, [System.Runtime.InteropServices.In] String Value) {
             byte[] Data = Elrevia.Delphi.Units.System.PlatformBytesOf(Value + "\0");
-            PutData(Name, Data, (Data != null) ? Data.Length : 0, TRegDataType.rdExpandString);
+            PutData(Name, Data, Data.Length, TRegDataType.rdExpandString);
         }
 
         public void WriteTime([System.Runtime.InteropServices.In] String Name, Elrevia.Delphi.TDateTime Value) {
