@@ -198,7 +198,7 @@ namespace Tests
 			Assert.Equal("TRegistry", TRegistry.ClassName(LClass));
 			Assert.True(TRegistry.ClassNameIs(LClass, "tregistry"));
 			Assert.Equal(typeof(TRegistry), TRegistry.ClassInfo(LClass));
-			b LParent = TRegistry.ClassParent(LClass);
+			TClass LParent = TRegistry.ClassParent(LClass);
 			Assert.Equal(typeof(object), TObjectHelper.ClassInfo(LParent));
 			Assert.True(TRegistry.InheritsFrom(LClass, LParent) && !TObjectHelper.InheritsFrom(LParent, LClass));
 			Assert.Equal("OpenKey", TRegistry.MethodName(LClass, TRegistry.MethodAddress(LClass, "openkey")));

@@ -23,7 +23,7 @@ namespace Tests
 
 		private static readonly DBNull Nul = DBNull.Value;
 
-		private static string Text(string AName) { return Elrevia.Delphi.Units.System.sk(typeof(Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:" + AName); }
+		private static string Text(string AName) { return Elrevia.Delphi.Units.System.LoadResString(typeof(Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:" + AName); }
 
 		[Fact]
 		public void E1_ConversionsBetweenVariantTypes()

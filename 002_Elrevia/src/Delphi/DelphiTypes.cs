@@ -4,10 +4,10 @@ namespace Elrevia.Delphi
 	/// <summary>
 	/// Class reference (TClass): FInstanceTypeHandle names the class it stands for.
 	/// </summary>
-	public class b
+	public class TClass
 	{
 		protected internal RuntimeTypeHandle FInstanceTypeHandle;
-		public b() { }
+		public TClass() { }
 	}
 	/// <summary>
 	/// Base of the class helpers; FInstance is the instance the helper wraps.

@@ -13,6 +13,6 @@ namespace Elrevia.Delphi
 		/// <summary>
 		/// Returns false when the method is not found; ACode is set only on success.
 		/// </summary>
-		bool GetMethodAddress([TAliasType(typeof(b))]b AClass, [Sys.Runtime.InteropServices.In()]string AName, out Sys.Reflection.MemberInfo ACode);
+		bool GetMethodAddress([TAliasType(typeof(TClass))]TClass AClass, [Sys.Runtime.InteropServices.In()]string AName, out Sys.Reflection.MemberInfo ACode);
 	}
 }

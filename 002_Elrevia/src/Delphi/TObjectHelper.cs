@@ -10,27 +10,27 @@ namespace Elrevia.Delphi
 	{
 		private const BindingFlags AllMembers = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.IgnoreCase;
 
-		private static Type TypeOf(b AClass)
+		private static Type TypeOf(TClass AClass)
 		{
 			return Type.GetTypeFromHandle(AClass.FInstanceTypeHandle);
 		}
 
 		/// <summary>
 		/// The class reference of AType: the Default of its nested class reference type when it
-		/// declares one (TRegistry.RegistryClass), else a plain b; null past the root class.
+		/// declares one (TRegistry.RegistryClass), else a plain TClass; null past the root class.
 		/// </summary>
-		private static b ClassOf(Type AType)
+		private static TClass ClassOf(Type AType)
 		{
 			if (AType == null)
 				return null;
 			foreach (Type LNested in AType.GetNestedTypes())
 			{
-				FieldInfo LDefault = LNested.IsSubclassOf(typeof(b)) ? LNested.GetField("Default", BindingFlags.Public | BindingFlags.Static) : null;
-				b LClass = (LDefault != null) ? LDefault.GetValue(null) as b : null;
+				FieldInfo LDefault = LNested.IsSubclassOf(typeof(TClass)) ? LNested.GetField("Default", BindingFlags.Public | BindingFlags.Static) : null;
+				TClass LClass = (LDefault != null) ? LDefault.GetValue(null) as TClass : null;
 				if (LClass != null && TypeOf(LClass) == AType)
 					return LClass;
 			}
-			return new b { FInstanceTypeHandle = AType.TypeHandle };
+			return new TClass { FInstanceTypeHandle = AType.TypeHandle };
 		}
 
 		/// <summary>
@@ -43,7 +43,7 @@ namespace Elrevia.Delphi
 				LDisposable.Dispose();
 		}
 
-		public static b ClassType(object Self)
+		public static TClass ClassType(object Self)
 		{
 			return ClassOf(Self.GetType());
 		}
@@ -52,27 +52,27 @@ namespace Elrevia.Delphi
 		/// The short class name ("TRegistry") while TraditionalClassNames is set, else the full
 		/// name with its namespace.
 		/// </summary>
-		public static string ClassName(b Self)
+		public static string ClassName(TClass Self)
 		{
 			return Elrevia.Delphi.Units.System.TraditionalClassNames ? TypeOf(Self).Name : TypeOf(Self).FullName;
 		}
 
-		public static bool ClassNameIs(b Self, string Name)
+		public static bool ClassNameIs(TClass Self, string Name)
 		{
 			return string.Equals(ClassName(Self), Name, StringComparison.OrdinalIgnoreCase);
 		}
 
-		public static b ClassParent(b Self)
+		public static TClass ClassParent(TClass Self)
 		{
 			return ClassOf(TypeOf(Self).BaseType);
 		}
 
-		public static Type ClassInfo(b Self)
+		public static Type ClassInfo(TClass Self)
 		{
 			return TypeOf(Self);
 		}
 
-		public static bool InheritsFrom(b Self, b AClass)
+		public static bool InheritsFrom(TClass Self, TClass AClass)
 		{
 			return AClass != null && TypeOf(AClass).IsAssignableFrom(TypeOf(Self));
 		}
@@ -80,7 +80,7 @@ namespace Elrevia.Delphi
 		/// <summary>
 		/// The method named AName (any case), or null when the class has none.
 		/// </summary>
-		public static MemberInfo MethodAddress(b Self, string AName)
+		public static MemberInfo MethodAddress(TClass Self, string AName)
 		{
 			MemberInfo[] LMethods = TypeOf(Self).GetMember(AName, MemberTypes.Method, AllMembers);
 			return (LMethods.Length > 0) ? LMethods[0] : null;
@@ -89,7 +89,7 @@ namespace Elrevia.Delphi
 		/// <summary>
 		/// The name of ACode when it is a method of the class, else "".
 		/// </summary>
-		public static string MethodName(b Self, MemberInfo ACode)
+		public static string MethodName(TClass Self, MemberInfo ACode)
 		{
 			return (ACode is MethodInfo && ACode.DeclaringType.IsAssignableFrom(TypeOf(Self))) ? ACode.Name : "";
 		}

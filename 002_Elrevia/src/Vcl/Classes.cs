@@ -42,15 +42,15 @@ namespace Elrevia.Vcl
 	/// <summary>
 	/// Called when an inherited component is missing; the handler may supply one.
 	/// </summary>
-	public delegate void TAncestorNotFoundEvent(TReader Reader, string ComponentName, [TAliasType(typeof(b))]b ComponentClass, ref Sys.ComponentModel.Component Component);
+	public delegate void TAncestorNotFoundEvent(TReader Reader, string ComponentName, [TAliasType(typeof(TClass))]TClass ComponentClass, ref Sys.ComponentModel.Component Component);
 	/// <summary>
 	/// The handler may create the component itself instead of the default construction.
 	/// </summary>
-	public delegate void TCreateComponentEvent(TReader Reader, [TAliasType(typeof(b))]b ComponentClass, ref Sys.ComponentModel.Component Component);
+	public delegate void TCreateComponentEvent(TReader Reader, [TAliasType(typeof(TClass))]TClass ComponentClass, ref Sys.ComponentModel.Component Component);
 	/// <summary>
 	/// The handler may resolve the class for a streamed class name.
 	/// </summary>
-	public delegate void TFindComponentClassEvent(TReader Reader, string ClassName, [TAliasType(typeof(b))]ref b ComponentClass);
+	public delegate void TFindComponentClassEvent(TReader Reader, string ClassName, [TAliasType(typeof(TClass))]ref TClass ComponentClass);
 	/// <summary>
 	/// The handler may supply the instance for a name.
 	/// </summary>

@@ -14,7 +14,7 @@ namespace Elrevia.Vcl
 		/// Creates, without raising it, an exception of the class AClass stands for, with the
 		/// message Msg formatted with Args.
 		/// </summary>
-		public static EVclException CreateFmt(b AClass, string Msg, object[] Args)
+		public static EVclException CreateFmt(TClass AClass, string Msg, object[] Args)
 		{
 			return (EVclException)Activator.CreateInstance(Type.GetTypeFromHandle(AClass.FInstanceTypeHandle), Elrevia.Vcl.Units.SysUtils.Format(Msg, Args));
 		}
@@ -28,10 +28,10 @@ namespace Elrevia.Vcl
 	{
 		public uint ErrorCode;
 		public EOSError(string Msg) : base(Msg) { }
-		public class ErrorKind : b
+		public class MetaClass : TClass
 		{
-			public static ErrorKind pn = new ErrorKind();
-			public ErrorKind() { FInstanceTypeHandle = typeof(EOSError).TypeHandle; }
+			public static MetaClass Instance = new MetaClass();
+			public MetaClass() { FInstanceTypeHandle = typeof(EOSError).TypeHandle; }
 		}
 	}
 	public class EVariantError : EVclException { public EVariantError(string Msg) : base(Msg) { } }
@@ -40,28 +40,28 @@ namespace Elrevia.Vcl
 	public class EVariantInvalidOpError : EVariantError
 	{
 		public EVariantInvalidOpError(string Msg) : base(Msg) { }
-		public class ct : b
+		public class MetaClass : TClass
 		{
-			public static ct rg = new ct();
-			public ct() { FInstanceTypeHandle = typeof(EVariantInvalidOpError).TypeHandle; }
+			public static MetaClass Instance = new MetaClass();
+			public MetaClass() { FInstanceTypeHandle = typeof(EVariantInvalidOpError).TypeHandle; }
 		}
 	}
 	public class EVariantInvalidNullOpError : EVariantInvalidOpError
 	{
 		public EVariantInvalidNullOpError(string Msg) : base(Msg) { }
-		public class cu : b
+		public new class MetaClass : TClass
 		{
-			public static cu rh = new cu();
-			public cu() { FInstanceTypeHandle = typeof(EVariantInvalidNullOpError).TypeHandle; }
+			public static MetaClass Instance = new MetaClass();
+			public MetaClass() { FInstanceTypeHandle = typeof(EVariantInvalidNullOpError).TypeHandle; }
 		}
 	}
 	public class ERegistryException : EVclException
 	{
 		public ERegistryException(string Msg) : base(Msg) { }
-		public class dx : b
+		public class MetaClass : TClass
 		{
-			public static dx sh = new dx();
-			public dx() { FInstanceTypeHandle = typeof(ERegistryException).TypeHandle; }
+			public static MetaClass Instance = new MetaClass();
+			public MetaClass() { FInstanceTypeHandle = typeof(ERegistryException).TypeHandle; }
 		}
 	}
 }

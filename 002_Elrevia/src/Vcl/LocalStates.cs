@@ -16,7 +16,7 @@ namespace Elrevia.Vcl
 		/// <summary>
 		/// Class reference of the registration group.
 		/// </summary>
-		public b AGroupClass;
+		public TClass AGroupClass;
 	}
 	[StructLayout(LayoutKind.Auto)]
 	internal struct ValueHolder

@@ -125,7 +125,7 @@ public static object op_Implicit(AnsiString AValue)
 {
 // The AnsiString data is turned into a string before boxing, so the result holds a string, not an
 // AnsiString.
-object f = op_Implicit(Elrevia.Delphi.Units.System.ts(AValue.Data));
+object f = op_Implicit(Elrevia.Delphi.Units.System.StringOf(AValue.Data));
 return f;
 }
 
@@ -253,7 +253,7 @@ public static AnsiString AsAnsiString(object AValue)
 {
 AnsiString f;
 {
-f.Data = Elrevia.Delphi.Units.System.tr(ToString(AValue));
+f.Data = Elrevia.Delphi.Units.System.BytesOf(ToString(AValue));
 
 }
 return f;
@@ -333,10 +333,10 @@ object LException;
  // keeps the thrown object itself.
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  // If the double route throws, the conversion is retried through a string.
  f = ConvertFromString(AValue, ASystemType);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -366,7 +366,7 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
 try
 {
 {
@@ -378,14 +378,14 @@ try
 }
 catch (Exception E1)
 {
- Elrevia.Delphi.Units.System.sj = E1;
+ Elrevia.Delphi.Units.System.ExceptObject = E1;
 {
  UnhandledOperationException(E1, "Negative", AValue  );
  f = Unassigned();
 }
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -430,12 +430,12 @@ try
 }
 catch (Exception E)
 {
- Elrevia.Delphi.Units.System.sj = E;
+ Elrevia.Delphi.Units.System.ExceptObject = E;
 {
  UnhandledOperationException(E, "Add", ALeft, ARight  );
  f = Unassigned();
 }
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 return f;
 }
@@ -459,7 +459,7 @@ if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
 }
 catch (Exception E)
 {
- Elrevia.Delphi.Units.System.sj = E;
+ Elrevia.Delphi.Units.System.ExceptObject = E;
 // If either operand has var type 8 or 22, a failed numeric sum becomes the concatenation of both
 // operands' string forms, with the left operand checked first. Otherwise the failure is reported
 // as an unhandled Add.
@@ -486,7 +486,7 @@ break;
 
 break;
 }
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 return f;
 }
@@ -507,9 +507,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = AddDouble(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -529,9 +529,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = AddDecimal(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -551,9 +551,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = AddDecimal(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -575,9 +575,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = AddInt64(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -598,9 +598,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = AddUInt64(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -623,12 +623,12 @@ if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
 }
 catch (Exception E)
 {
- Elrevia.Delphi.Units.System.sj = E;
+ Elrevia.Delphi.Units.System.ExceptObject = E;
 {
  UnhandledOperationException(E, "Subtract", ALeft, ARight  );
  f = Unassigned();
 }
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 return f;
 }
@@ -647,9 +647,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = SubtractDouble(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -669,9 +669,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = SubtractDecimal(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -691,9 +691,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = SubtractDecimal(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -713,9 +713,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = SubtractInt64(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -736,9 +736,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = SubtractUInt64(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -763,12 +763,12 @@ if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
 }
 catch (Exception E)
 {
- Elrevia.Delphi.Units.System.sj = E;
+ Elrevia.Delphi.Units.System.ExceptObject = E;
 {
  UnhandledOperationException(E, "Multiply", ALeft, ARight  );
  f = Unassigned();
 }
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 return f;
 }
@@ -787,9 +787,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = MultiplyDouble(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -809,9 +809,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = MultiplyDecimal(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -831,9 +831,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = MultiplyDecimal(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -853,9 +853,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = MultiplyInt64(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -875,9 +875,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = MultiplyUInt64(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -912,12 +912,12 @@ if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
 }
 catch (Exception E)
 {
- Elrevia.Delphi.Units.System.sj = E;
+ Elrevia.Delphi.Units.System.ExceptObject = E;
 {
  UnhandledOperationException(E, "Divide", ALeft, ARight  );
  f = Unassigned();
 }
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 return f;
 }
@@ -936,9 +936,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = DivideDouble(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -970,9 +970,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = DivideDecimal(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -1004,9 +1004,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = DivideDecimal(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;
@@ -1035,9 +1035,9 @@ catch (Exception E)
 object LException;
  LException = E is RuntimeWrappedException ? ((RuntimeWrappedException) E).WrappedException : E;
 {
- Elrevia.Delphi.Units.System.sj = LException;
+ Elrevia.Delphi.Units.System.ExceptObject = LException;
  f = DivideInt64(ALeft, ARight);
- Elrevia.Delphi.Units.System.sj = null;
+ Elrevia.Delphi.Units.System.ExceptObject = null;
 }
 }
 return f;

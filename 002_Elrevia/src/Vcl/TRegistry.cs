@@ -86,7 +86,7 @@ namespace Elrevia.Vcl {
             // Any non-zero status, including a missing value or a buffer that is too small, throws
             // rather than returning a flag.
             if (Elrevia.Vcl.Units.Windows.RegQueryValueEx(CurrentKey, Name, System.IntPtr.Zero, out DataType, Buffer, ref BufSize) != 0) {
-                throw (ERegistryException) (ERegistryException.CreateFmt(ERegistryException.dx.sh, Elrevia.Delphi.Units.System.sk(typeof(Elrevia.Vcl.Units.RTLConsts), "Elrevia.Vcl.RTLConsts:SRegGetDataFailed"), new object[]{ Name }));
+                throw (ERegistryException) (ERegistryException.CreateFmt(ERegistryException.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof(Elrevia.Vcl.Units.RTLConsts), "Elrevia.Vcl.RTLConsts:SRegGetDataFailed"), new object[]{ Name }));
             }
             Result = (int) (BufSize);
             RegData = Elrevia.Vcl.Units.Registry.DataTypeToRegData((int) DataType);
@@ -103,7 +103,7 @@ namespace Elrevia.Vcl {
             // Absolute paths go through tk before use and are opened against RootKey, whatever key
             // is current.
             if (!Relative) {
-                Elrevia.Delphi.Units.System.tk(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
             }
             Result = System.IntPtr.Zero;
             Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), FAccess, out Result);
@@ -115,7 +115,7 @@ namespace Elrevia.Vcl {
             int DataType;
             DataType = Elrevia.Vcl.Units.Registry.RegDataToDataType(RegData);
             if (Elrevia.Vcl.Units.Windows.RegSetValueEx(CurrentKey, Name, 0, (uint) (DataType), Buffer, (uint) (BufSize)) != 0) {
-                throw (ERegistryException) (ERegistryException.CreateFmt(ERegistryException.dx.sh, Elrevia.Delphi.Units.System.sk(typeof(Elrevia.Vcl.Units.RTLConsts), "Elrevia.Vcl.RTLConsts:SRegSetDataFailed"), new object[]{ Name }));
+                throw (ERegistryException) (ERegistryException.CreateFmt(ERegistryException.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof(Elrevia.Vcl.Units.RTLConsts), "Elrevia.Vcl.RTLConsts:SRegSetDataFailed"), new object[]{ Name }));
             }
 
         }
@@ -192,7 +192,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.tk(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
             }
             uint Disposition;
             // The access mask 983103 is fixed here and does not follow FAccess.
@@ -201,7 +201,7 @@ namespace Elrevia.Vcl {
             if (Result) {
                 Elrevia.Vcl.Units.Windows.RegCloseKey(Key1);
             } else {
-                throw (ERegistryException) (ERegistryException.CreateFmt(ERegistryException.dx.sh, Elrevia.Delphi.Units.System.sk(typeof(Elrevia.Vcl.Units.RTLConsts), "Elrevia.Vcl.RTLConsts:SRegCreateFailed"), new object[]{ Key }));
+                throw (ERegistryException) (ERegistryException.CreateFmt(ERegistryException.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof(Elrevia.Vcl.Units.RTLConsts), "Elrevia.Vcl.RTLConsts:SRegCreateFailed"), new object[]{ Key }));
             }
             return Result;
         }
@@ -223,7 +223,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.tk(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
             }
             OldKey = CurrentKey;
             // Receives the original Key rather than LocalKey, because GetKey does its own
@@ -424,7 +424,7 @@ namespace Elrevia.Vcl {
             String LocalKey;
             LocalKey = Key;
             if (!Elrevia.Vcl.Units.Registry.IsRelative(LocalKey)) {
-                Elrevia.Delphi.Units.System.tk(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
             }
             // Always works on RootKey, whatever key is current, so relative paths are not resolved
             // against CurrentKey.
@@ -481,10 +481,10 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.tk(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
             }
             TempKey = System.IntPtr.Zero;
-            if ( (!CanCreate) || (Elrevia.Delphi.Units.System.th(LocalKey, "") == 0)) {
+            if ( (!CanCreate) || (Elrevia.Delphi.Units.System.CompareStrings(LocalKey, "") == 0)) {
                 bool Opened = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), FAccess, out TempKey) == 0);
                 Result = Opened;
             } else {
@@ -515,7 +515,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.tk(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
             }
             TempKey = System.IntPtr.Zero;
             // Only the bits masked by 768 are carried over into each attempt.
@@ -729,7 +729,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.tk(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
             }
             bool Replaced = (Elrevia.Vcl.Units.Windows.RegReplaceKey(GetBaseKey(Relative), LocalKey, FileName, BackUpFileName) == 0);
             Result= Replaced;
@@ -784,7 +784,7 @@ namespace Elrevia.Vcl {
             String LocalKey;
             LocalKey = Key;
             if (!Elrevia.Vcl.Units.Registry.IsRelative(LocalKey)) {
-                Elrevia.Delphi.Units.System.tk(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
             }
             bool Unloaded = (Elrevia.Vcl.Units.Windows.RegUnLoadKey(RootKey, LocalKey) == 0);
             Result= Unloaded;
@@ -918,8 +918,8 @@ namespace Elrevia.Vcl {
             TObjectHelper.Free(this);
         }
 
-        [return:TAliasType(typeof(Elrevia.Delphi.b))]
-        public Elrevia.Delphi.b ClassType() {
+        [return:TAliasType(typeof(Elrevia.Delphi.TClass))]
+        public Elrevia.Delphi.TClass ClassType() {
             return TObjectHelper.ClassType(this);
         }
 
@@ -934,8 +934,8 @@ namespace Elrevia.Vcl {
         }
 
         [TMethodAttribute((uint) TMethodKind.mkClassProcedure)]
-        [return:TAliasType(typeof(Elrevia.Delphi.b))]
-        public static Elrevia.Delphi.b ClassParent(RegistryClass Self) {
+        [return:TAliasType(typeof(Elrevia.Delphi.TClass))]
+        public static Elrevia.Delphi.TClass ClassParent(RegistryClass Self) {
             return TObjectHelper.ClassParent(Self);
         }
 
@@ -945,7 +945,7 @@ namespace Elrevia.Vcl {
         }
 
         [TMethodAttribute((uint) TMethodKind.mkClassProcedure)]
-        public static bool InheritsFrom(RegistryClass Self, Elrevia.Delphi.b AClass) {
+        public static bool InheritsFrom(RegistryClass Self, Elrevia.Delphi.TClass AClass) {
             return TObjectHelper.InheritsFrom(Self, AClass);
         }
 
@@ -969,7 +969,7 @@ namespace Elrevia.Vcl {
 
         [ComVisible(false)]
         [CLSCompliant(false)]
-        public class RegistryClass : Elrevia.Delphi.b {
+        public class RegistryClass : Elrevia.Delphi.TClass {
             public static RegistryClass Default;
 
             public RegistryClass() 

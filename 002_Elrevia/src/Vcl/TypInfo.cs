@@ -13,7 +13,7 @@ namespace Elrevia.Vcl
 	/// <summary>
 	/// Called for each class enumerated.
 	/// </summary>
-	public delegate void TGetClass([TAliasType(typeof(b))]b AClass);
+	public delegate void TGetClass([TAliasType(typeof(TClass))]TClass AClass);
 	/// <summary>
 	/// Enumeration defining floating point types.
 	/// </summary>

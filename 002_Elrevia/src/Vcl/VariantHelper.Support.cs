@@ -94,9 +94,9 @@ namespace Elrevia.Vcl
 			catch (Exception E)
 			{
 				if (!AFallBack) throw;
-				DelphiSystem.sj = E;
+				DelphiSystem.ExceptObject = E;
 				Result = ConvertViaDouble(AValue, ASystemType);
-				DelphiSystem.sj = null;
+				DelphiSystem.ExceptObject = null;
 			}
 			return Result;
 		}
@@ -148,22 +148,22 @@ namespace Elrevia.Vcl
 
 		public static void VarTypeCastError(int AType)
 		{
-			throw new EVariantTypeCastError(Units.SysUtils.Format(DelphiSystem.sk(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SInvalidVarCast"), new object[] { VarTypeAsText(AType) }));
+			throw new EVariantTypeCastError(Units.SysUtils.Format(DelphiSystem.LoadResString(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SInvalidVarCast"), new object[] { VarTypeAsText(AType) }));
 		}
 
 		public static void VarTypeCastError(int ASourceType, int ADestType)
 		{
-			throw new EVariantTypeCastError(Units.SysUtils.Format(DelphiSystem.sk(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarTypeCouldNotConvert"), new object[] { VarTypeAsText(ASourceType), VarTypeAsText(ADestType) }));
+			throw new EVariantTypeCastError(Units.SysUtils.Format(DelphiSystem.LoadResString(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarTypeCouldNotConvert"), new object[] { VarTypeAsText(ASourceType), VarTypeAsText(ADestType) }));
 		}
 
 		public static void VarTypeCastOverflowError(int AType)
 		{
-			throw new EVariantTypeCastOverflowError(Units.SysUtils.Format(DelphiSystem.sk(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarOverflow"), new object[] { VarTypeAsText(AType) }));
+			throw new EVariantTypeCastOverflowError(Units.SysUtils.Format(DelphiSystem.LoadResString(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarOverflow"), new object[] { VarTypeAsText(AType) }));
 		}
 
 		public static void VarTypeCastOverflowError(int ASourceType, int ADestType)
 		{
-			throw new EVariantTypeCastOverflowError(Units.SysUtils.Format(DelphiSystem.sk(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarTypeConvertOverflow"), new object[] { VarTypeAsText(ASourceType), VarTypeAsText(ADestType) }));
+			throw new EVariantTypeCastOverflowError(Units.SysUtils.Format(DelphiSystem.LoadResString(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarTypeConvertOverflow"), new object[] { VarTypeAsText(ASourceType), VarTypeAsText(ADestType) }));
 		}
 
 		/// <summary>
@@ -183,17 +183,17 @@ namespace Elrevia.Vcl
 
 		public static void VarInvalidArgError()
 		{
-			throw new EVariantError(DelphiSystem.sk(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarInvalid"));
+			throw new EVariantError(DelphiSystem.LoadResString(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarInvalid"));
 		}
 
 		public static void VarNotAnArrayError()
 		{
-			throw new EVariantError(DelphiSystem.sk(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarNotArray"));
+			throw new EVariantError(DelphiSystem.LoadResString(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarNotArray"));
 		}
 
 		public static void VarArrayCreateIllegalBoundsError()
 		{
-			throw new EVariantError(DelphiSystem.sk(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarArrayCreate"));
+			throw new EVariantError(DelphiSystem.LoadResString(typeof(Units.SysConst), "Elrevia.Vcl.SysConst:SVarArrayCreate"));
 		}
 
 		/// <summary>
@@ -236,9 +236,9 @@ namespace Elrevia.Vcl
 		/// </summary>
 		private static object Widen(Exception AFailure, Func<object, object, object> ANext, object ALeft, object ARight)
 		{
-			DelphiSystem.sj = AFailure;
+			DelphiSystem.ExceptObject = AFailure;
 			object Result = ANext(ALeft, ARight);
-			DelphiSystem.sj = null;
+			DelphiSystem.ExceptObject = null;
 			return Result;
 		}
 

@@ -107,7 +107,7 @@ namespace Elrevia.Vcl
                         Result = u64r;
                         break;
                     case 22: /* Type: WideString */
-                        Result = StringToDouble(Elrevia.Delphi.Units.System.tp((char)AObject));
+                        Result = StringToDouble(Elrevia.Delphi.Units.System.CharToString((char)AObject));
                         break;
                     case 23: /* Type: DateTime */
                         {
@@ -127,11 +127,11 @@ namespace Elrevia.Vcl
                 // Every failure lands here, including InvalidCastException from unboxing a
                 // mismatched type and OverflowException from range checks. Each goes to
                 // UnhandledConversionException with the source type code and the target code 5,
-                // the Double case label. sj holds the exception during that call and is reset to
+                // the Double case label. ExceptObject holds the exception during that call and is reset to
                 // null afterwards.
-                Elrevia.Delphi.Units.System.sj = anException;
+                Elrevia.Delphi.Units.System.ExceptObject = anException;
                 UnhandledConversionException(anException, VarType(AObject), 5);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -196,13 +196,13 @@ namespace Elrevia.Vcl
                         Result = Elrevia.Vcl.Units.SysUtils.BoolToStr((bool)AObject, true);
                         // The static constructor sets BooleanToStringRule to bsrAsIs, which keeps
                         // the BoolToStr text unchanged. bsrLower and bsrUpper change only the
-                        // case, and give "" when th returns 0.
+                        // case, and give "" when CompareStrings returns 0.
                         switch (BooleanToStringRule) {
                             case TBooleanToStringRule.bsrLower:
-                                Result = (Elrevia.Delphi.Units.System.th(Result, null) != 0) ? Result.ToLower() : "";
+                                Result = (Elrevia.Delphi.Units.System.CompareStrings(Result, null) != 0) ? Result.ToLower() : "";
                                 break;
                             case TBooleanToStringRule.bsrUpper:
-                                Result = (Elrevia.Delphi.Units.System.th(Result, null) != 0) ? Result.ToUpper() : "";
+                                Result = (Elrevia.Delphi.Units.System.CompareStrings(Result, null) != 0) ? Result.ToUpper() : "";
                                 break;
                         }
                         break;
@@ -236,7 +236,7 @@ namespace Elrevia.Vcl
                         Result = System.Convert.ToString((ulong)AObject);
                         break;
                     case 22: /* Type: WideString */
-                        Result = Elrevia.Delphi.Units.System.tp((char)AObject);
+                        Result = Elrevia.Delphi.Units.System.CharToString((char)AObject);
                         break;
                     case 23: /* Type: DateTime */
                         Result = Elrevia.Vcl.Units.SysUtils.DateTimeToStr((TDateTime)(System.DateTime)AObject);
@@ -248,9 +248,9 @@ namespace Elrevia.Vcl
             }
             catch (Exception anException)
             {
-                Elrevia.Delphi.Units.System.sj = anException;
+                Elrevia.Delphi.Units.System.ExceptObject = anException;
                 UnhandledConversionException(anException, VarType(AObject), 8);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
 
             return Result;
@@ -323,7 +323,7 @@ namespace Elrevia.Vcl
                         Result = ((ulong)AObject != 0);
                         break;
                     case 22: /* Type: WideString */
-                        Result = StringToBoolean(Elrevia.Delphi.Units.System.tp((char)AObject));
+                        Result = StringToBoolean(Elrevia.Delphi.Units.System.CharToString((char)AObject));
                         break;
                     case 23: /* Type: DateTime */
                         {
@@ -340,9 +340,9 @@ namespace Elrevia.Vcl
             }
             catch (Exception anException)
             {
-                Elrevia.Delphi.Units.System.sj = anException;
+                Elrevia.Delphi.Units.System.ExceptObject = anException;
                 UnhandledConversionException(anException, VarType(AObject), 11);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -417,7 +417,7 @@ namespace Elrevia.Vcl
                         Result = Convert.ToDecimal((ulong)AObject);
                         break;
                     case 22: /* Type: WideString */
-                        Result = StringToDecimal(Elrevia.Delphi.Units.System.tp((char)AObject));
+                        Result = StringToDecimal(Elrevia.Delphi.Units.System.CharToString((char)AObject));
                         break;
                     case 23: /* Type: DateTime */
                         {
@@ -432,9 +432,9 @@ namespace Elrevia.Vcl
             }
             catch (Exception anException)
             {
-                Elrevia.Delphi.Units.System.sj = anException;
+                Elrevia.Delphi.Units.System.ExceptObject = anException;
                 UnhandledConversionException(anException, VarType(AObject), 14);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -455,20 +455,20 @@ namespace Elrevia.Vcl
                 // -129 is rejected, while -128 and 127 pass.
                 if ((Value < ((sbyte)-128)) || (Value > ((sbyte)127)))
                 {
-                    throw (Exception)Elrevia.Delphi.Units.System.su();
+                    throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                 }
 
                 Result = (sbyte)Value;
             }
             catch (Exception e)
             {
-                Elrevia.Delphi.Units.System.sj = e;
+                Elrevia.Delphi.Units.System.ExceptObject = e;
                 System.Exception spdCastException = e;
                 UnhandledConversionException(spdCastException, VarType(AObject), 16);
                 // Result is forced back to 0, so 0 is what comes back if
                 // UnhandledConversionException returns instead of throwing.
                 Result = 0;
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -487,17 +487,17 @@ namespace Elrevia.Vcl
                 uint u32p_Result = VariantHelper.ToUInt32(AObject);
                 if (u32p_Result > 255)
                 {
-                    throw (Exception)Elrevia.Delphi.Units.System.su();
+                    throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                 }
                 Result = (byte)u32p_Result;
             }
             catch (Exception e)
             {
-                Elrevia.Delphi.Units.System.sj = e;
+                Elrevia.Delphi.Units.System.ExceptObject = e;
                 System.Exception spdCastException = e;
                 UnhandledConversionException(spdCastException, VarType(AObject), 17);
                 Result = 0;
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -516,18 +516,18 @@ namespace Elrevia.Vcl
                 // rejected.
                 if (u32p_Result > 65535)
                 {
-                    throw (Exception)Elrevia.Delphi.Units.System.su();
+                    throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                 }
 
                 Result = (ushort)u32p_Result;
             }
             catch (Exception e)
             {
-                Elrevia.Delphi.Units.System.sj = e;
+                Elrevia.Delphi.Units.System.ExceptObject = e;
                 System.Exception spdCastException = e;
                 UnhandledConversionException(spdCastException, VarType(AObject), 18);
                 Result = 0;
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -552,7 +552,7 @@ namespace Elrevia.Vcl
                         short i16p_Value = (short)AObject;
                         if (i16p_Value < 0)
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)i16p_Value;
                         break;
@@ -560,7 +560,7 @@ namespace Elrevia.Vcl
                         int i32p_Value = (int)AObject;
                         if (i32p_Value < 0)
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)i32p_Value;
                         break;
@@ -570,7 +570,7 @@ namespace Elrevia.Vcl
                         // range throw OverflowException before the 0..4294967295 test runs.
                         long i64p_Value = checked((long)System.Math.Round((double)((float)AObject)));
                         if ((i64p_Value < 0) || (i64p_Value > 4294967295L)) {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)i64p_Value;
                         break;
@@ -581,7 +581,7 @@ namespace Elrevia.Vcl
                         long BoundValue = checked((long)System.Math.Round((double)((double)AObject)));
                         if ((BoundValue < 0) || (BoundValue > 4294967295L))
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)BoundValue;
                         break;
@@ -589,7 +589,7 @@ namespace Elrevia.Vcl
                         long BoundValue2 = (long)Currency.op_Round((Currency)AObject);
                         if ((BoundValue2 < 0) || (BoundValue2 > 4294967295L))
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)BoundValue2;
                         break;
@@ -597,7 +597,7 @@ namespace Elrevia.Vcl
                         long BoundValue3 = (long)TDateTime.op_Round((TDateTime)AObject);
                         if ((BoundValue3 < 0) || (BoundValue3 > 4294967295L))
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)BoundValue3;
                         break;
@@ -611,7 +611,7 @@ namespace Elrevia.Vcl
                         int u32p_Value = System.Math.Abs(BooleanAsInteger((bool)AObject));
                         if (u32p_Value < 0)
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)u32p_Value;
                         break;
@@ -629,7 +629,7 @@ namespace Elrevia.Vcl
                         sbyte sbp_Value = (sbyte)AObject;
                         if (sbp_Value < 0)
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)sbp_Value;
                         break;
@@ -646,7 +646,7 @@ namespace Elrevia.Vcl
                         long i64p_Value2 = (long)AObject;
                         if ((i64p_Value2 < 0) || (i64p_Value2 > 4294967295L))
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         Result = (uint)i64p_Value2;
                         break;
@@ -656,7 +656,7 @@ namespace Elrevia.Vcl
                         Result = Convert.ToUInt32((ulong)AObject);
                         break;
                     case 22: /* Type: WideString */
-                        Result = StringToUInt32(Elrevia.Delphi.Units.System.tp((char)AObject));
+                        Result = StringToUInt32(Elrevia.Delphi.Units.System.CharToString((char)AObject));
                         break;
                     case 23: /* Type: DateTime */
                         {
@@ -664,7 +664,7 @@ namespace Elrevia.Vcl
                             long i64p_Value3 = checked((long)System.Math.Round(((double)BoundValue4.ToOADate())));
                             if ((i64p_Value3 < 0) || (i64p_Value3 > 4294967295L))
                             {
-                                throw (Exception)Elrevia.Delphi.Units.System.su();
+                                throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                             }
                             Result = (uint)i64p_Value3;
                         }
@@ -676,10 +676,10 @@ namespace Elrevia.Vcl
             }
             catch (Exception e)
             {
-                Elrevia.Delphi.Units.System.sj = e;
+                Elrevia.Delphi.Units.System.ExceptObject = e;
                 System.Exception spdCastException = e;
                 UnhandledConversionException(spdCastException, VarType(AObject), 19);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -756,7 +756,7 @@ namespace Elrevia.Vcl
                         Result = Convert.ToInt64(Convert.ToUInt64(AObject));
                         break;
                     case 22: /* Type: WideString */
-                        Result = StringToInt64(Elrevia.Delphi.Units.System.tp((char)AObject));
+                        Result = StringToInt64(Elrevia.Delphi.Units.System.CharToString((char)AObject));
                         break;
                     case 23: /* Type: DateTime */
                         {
@@ -773,9 +773,9 @@ namespace Elrevia.Vcl
             }
             catch (Exception anException)
             {
-                Elrevia.Delphi.Units.System.sj = anException;
+                Elrevia.Delphi.Units.System.ExceptObject = anException;
                 UnhandledConversionException(anException, VarType(AObject), 20);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -825,7 +825,7 @@ namespace Elrevia.Vcl
                         long i64p_Value = System.Math.Abs(BooleanAsInteger((bool)AObject));
                         if ((ulong)i64p_Value > 9223372036854775807ul)
                         {
-                            throw (Exception)Elrevia.Delphi.Units.System.su();
+                            throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         
                         Result = (ulong)i64p_Value;
@@ -855,7 +855,7 @@ namespace Elrevia.Vcl
                         Result = (ulong)AObject;
                         break;
                     case 22: /* Type: WideString */
-                        Result = StringToUInt64(Elrevia.Delphi.Units.System.tp((char)AObject));
+                        Result = StringToUInt64(Elrevia.Delphi.Units.System.CharToString((char)AObject));
                         break;
                     case 23: /* Type: DateTime */
                         {
@@ -870,9 +870,9 @@ namespace Elrevia.Vcl
             }
             catch (Exception anException)
             {
-                Elrevia.Delphi.Units.System.sj = anException;
+                Elrevia.Delphi.Units.System.ExceptObject = anException;
                 UnhandledConversionException(anException, VarType(AObject), 21);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -970,7 +970,7 @@ namespace Elrevia.Vcl
                         Result = (Currency)u64r;
                         break;
                     case 22: /* Type: WideString */
-                        Result = StringToCurrency(Elrevia.Delphi.Units.System.tp((char)AObject));
+                        Result = StringToCurrency(Elrevia.Delphi.Units.System.CharToString((char)AObject));
                         break;
                     case 23: /* Type: DateTime */
                         {
@@ -985,9 +985,9 @@ namespace Elrevia.Vcl
             }
             catch (Exception anException)
             {
-                Elrevia.Delphi.Units.System.sj = anException;
+                Elrevia.Delphi.Units.System.ExceptObject = anException;
                 UnhandledConversionException(anException, VarType(AObject), 6);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -1062,7 +1062,7 @@ namespace Elrevia.Vcl
                         Result = (TDateTime)u64r;
                         break;
                     case 22: /* Type: WideString */
-                        Result = (TDateTime)StringToDateTime(Elrevia.Delphi.Units.System.tp((char)AObject));
+                        Result = (TDateTime)StringToDateTime(Elrevia.Delphi.Units.System.CharToString((char)AObject));
                         break;
                     case 23: /* Type: DateTime */
                         Result = (TDateTime)(System.DateTime)AObject;
@@ -1077,9 +1077,9 @@ namespace Elrevia.Vcl
             }
             catch (Exception anException)
             {
-                Elrevia.Delphi.Units.System.sj = anException;
+                Elrevia.Delphi.Units.System.ExceptObject = anException;
                 UnhandledConversionException(anException, VarType(AObject), 7);
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
         }
@@ -1140,7 +1140,7 @@ namespace Elrevia.Vcl
             // This method always throws. It is declared void, so a caller that ends with it still
             // needs its own return or assignment, because the compiler cannot see that it never
             // returns.
-            throw new EVariantInvalidOpError(Elrevia.Delphi.Units.System.sk(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SInvalidVarOp"));
+            throw new EVariantInvalidOpError(Elrevia.Delphi.Units.System.LoadResString(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SInvalidVarOp"));
         }
 
         /// <summary>
@@ -1150,7 +1150,7 @@ namespace Elrevia.Vcl
         public static void VarInvalidOpError([In] int ASourceType)
         {
             // The source type code is turned into its name by VarTypeAsText before formatting.
-            throw EVariantError.CreateFmt(EVariantInvalidOpError.ct.rg, Elrevia.Delphi.Units.System.sk(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SVariantInvalidOpOn1"), new object[] { VarTypeAsText(ASourceType) });
+            throw EVariantError.CreateFmt(EVariantInvalidOpError.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SVariantInvalidOpOn1"), new object[] { VarTypeAsText(ASourceType) });
         }
 
         /// <summary>
@@ -1161,7 +1161,7 @@ namespace Elrevia.Vcl
         public static void VarInvalidOpError([In] int ASourceType, [In] int ADestType)
         {
             // The format arguments are passed in the order source type, then destination type.
-            throw EVariantError.CreateFmt(EVariantInvalidOpError.ct.rg, Elrevia.Delphi.Units.System.sk(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SVariantInvalidOpOn2"), new object[] { VarTypeAsText(ASourceType), VarTypeAsText(ADestType) });
+            throw EVariantError.CreateFmt(EVariantInvalidOpError.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SVariantInvalidOpOn2"), new object[] { VarTypeAsText(ASourceType), VarTypeAsText(ADestType) });
         }
 
         /// <summary>
@@ -1172,7 +1172,7 @@ namespace Elrevia.Vcl
         public static void VarInvalidOpError([In] string AOperation, [In] int ASourceType)
         {
             // The format arguments are passed in the order operation name, then source type.
-            throw EVariantError.CreateFmt(EVariantInvalidOpError.ct.rg, Elrevia.Delphi.Units.System.sk(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SVariantInvalidOpXOn1"), new object[] { AOperation, VarTypeAsText(ASourceType) });
+            throw EVariantError.CreateFmt(EVariantInvalidOpError.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SVariantInvalidOpXOn1"), new object[] { AOperation, VarTypeAsText(ASourceType) });
         }
 
         /// <summary>
@@ -1185,7 +1185,7 @@ namespace Elrevia.Vcl
         {
             // The format arguments are passed in the order operation name, source type, then
             // destination type.
-            throw EVariantError.CreateFmt(EVariantInvalidOpError.ct.rg, Elrevia.Delphi.Units.System.sk(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SVariantInvalidOpXOn2"), new object[] { AOperation, VarTypeAsText(ASourceType), VarTypeAsText(ADestType) });
+            throw EVariantError.CreateFmt(EVariantInvalidOpError.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SVariantInvalidOpXOn2"), new object[] { AOperation, VarTypeAsText(ASourceType), VarTypeAsText(ADestType) });
         }
 
         /// <summary>
@@ -1195,9 +1195,9 @@ namespace Elrevia.Vcl
         public static void VarInvalidNullOpError([In] string AOperation)
         {
             // This always throws, using the exception class given by
-            // EVariantInvalidNullOpError.cu.rh, with the operation name as the only format
+            // EVariantInvalidNullOpError.MetaClass.Instance, with the operation name as the only format
             // argument.
-            throw EVariantError.CreateFmt(EVariantInvalidNullOpError.cu.rh, Elrevia.Delphi.Units.System.sk(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SInvalidVarNullOp"), new object[] { AOperation });
+            throw EVariantError.CreateFmt(EVariantInvalidNullOpError.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof (Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:SInvalidVarNullOp"), new object[] { AOperation });
         }
 
         #endregion

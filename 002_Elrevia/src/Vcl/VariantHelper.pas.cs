@@ -466,9 +466,9 @@ public partial class VariantHelper : TClassHelperBase
 				// A non-CLS exception is unwrapped so that CurrentException holds the real error
 				// while the fallback runs. It is reset to null afterwards so the handled error
 				// does not leak.
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_I32Equal(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stI32:
@@ -495,9 +495,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_DblEqual(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stDbl:
@@ -524,11 +524,11 @@ public partial class VariantHelper : TClassHelperBase
 				}
 				catch (Exception varException)
 				{
-					Elrevia.Delphi.Units.System.CurrentException = varException;
+					Elrevia.Delphi.Units.System.ExceptObject = varException;
 					Exception e = varException;
 					UnhandledOperationException(e, "Equal", ALeft, ARight);
 					Result = false;
-					Elrevia.Delphi.Units.System.CurrentException = null;
+					Elrevia.Delphi.Units.System.ExceptObject = null;
 				}
 			}
 			break;
@@ -587,9 +587,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_I32NotEqual(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stI32:
@@ -614,9 +614,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_DblNotEqual(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stDbl:
@@ -640,13 +640,13 @@ public partial class VariantHelper : TClassHelperBase
 				}
 				catch (Exception varException)
 				{
-					Elrevia.Delphi.Units.System.CurrentException = varException;
+					Elrevia.Delphi.Units.System.ExceptObject = varException;
 					Exception e = varException;
 					UnhandledOperationException(e, "NotEqual", ALeft, ARight);
 					// A failure is reported and yields false, which is the same value that
 					// equality failure gives.
 					Result = false;
-					Elrevia.Delphi.Units.System.CurrentException = null;
+					Elrevia.Delphi.Units.System.ExceptObject = null;
 				}
 			}
 			break;
@@ -705,9 +705,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_I32LessThan(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stI32:
@@ -732,9 +732,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_DblLessThan(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stDbl:
@@ -806,9 +806,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_I32LessThanEqual(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stI32:
@@ -833,9 +833,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_DblLessThanEqual(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stDbl:
@@ -861,7 +861,7 @@ public partial class VariantHelper : TClassHelperBase
 				}
 				catch (Exception varException)
 				{
-					Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+					Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 					try
 					{
 						// If the composed comparison also fails, the failure is reported and the
@@ -870,14 +870,14 @@ public partial class VariantHelper : TClassHelperBase
 					}
 					catch (Exception varException1)
 					{
-						Elrevia.Delphi.Units.System.CurrentException = varException1;
+						Elrevia.Delphi.Units.System.ExceptObject = varException1;
 						Exception e1 = varException1;
 						UnhandledOperationException(e1, "LessThanOrEqual", ALeft, ARight);
 						Result = false;
-						Elrevia.Delphi.Units.System.CurrentException = null;
+						Elrevia.Delphi.Units.System.ExceptObject = null;
 					}
 					// CurrentException is cleared again whichever inner path was taken.
-					Elrevia.Delphi.Units.System.CurrentException = null;
+					Elrevia.Delphi.Units.System.ExceptObject = null;
 				}
 			}
 			break;
@@ -936,9 +936,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_I32GreaterThan(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stI32:
@@ -963,9 +963,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_DblGreaterThan(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stDbl:
@@ -1034,9 +1034,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_I32GreaterThanEqual(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stI32:
@@ -1061,9 +1061,9 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 				Result = op_DblGreaterThanEqual(ALeft, ARight);
-				Elrevia.Delphi.Units.System.CurrentException = null;
+				Elrevia.Delphi.Units.System.ExceptObject = null;
 			}
 			break;
 		case TSimpleType.stDbl:
@@ -1087,20 +1087,20 @@ public partial class VariantHelper : TClassHelperBase
 				}
 				catch (Exception varException)
 				{
-					Elrevia.Delphi.Units.System.CurrentException = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
+					Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
 					try
 					{
 						Result = op_GreaterThan(ALeft, ARight) || op_Equality(ALeft, ARight);
 					}
 					catch (Exception varException1)
 					{
-						Elrevia.Delphi.Units.System.CurrentException = varException1;
+						Elrevia.Delphi.Units.System.ExceptObject = varException1;
 						Exception e1 = varException1;
 						UnhandledOperationException(e1, "GreaterThanOrEqual", ALeft, ARight);
 						Result = false;
-						Elrevia.Delphi.Units.System.CurrentException = null;
+						Elrevia.Delphi.Units.System.ExceptObject = null;
 					}
-					Elrevia.Delphi.Units.System.CurrentException = null;
+					Elrevia.Delphi.Units.System.ExceptObject = null;
 				}
 			}
 			break;

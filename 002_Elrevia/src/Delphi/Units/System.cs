@@ -12,9 +12,7 @@ namespace Elrevia.Delphi.Units
 		/// <summary>
 		/// The exception being handled, set in a catch block and cleared after it.
 		/// </summary>
-		public static object sj;
-		public static object ExceptObject { get { return sj; } set { sj = value; } }
-		public static object CurrentException { get { return sj; } set { sj = value; } }
+		public static object ExceptObject;
 
 		public static bool IsConsole;
 		public static bool TraditionalClassNames;
@@ -28,7 +26,7 @@ namespace Elrevia.Delphi.Units
 		/// <summary>
 		/// Loads the resource string AId ("Unit:Name") of the unit AUnit in the current UI culture.
 		/// </summary>
-		public static string sk(global::System.Type AUnit, string AId)
+		public static string LoadResString(global::System.Type AUnit, string AId)
 		{
 			if (FResources == null)
 			{
@@ -42,39 +40,38 @@ namespace Elrevia.Delphi.Units
 		/// <summary>
 		/// Creates the range check error, for the caller to throw.
 		/// </summary>
-		public static object su()
+		public static object CreateRangeError()
 		{
-			return new ERangeError(sk(typeof(SysConst), "Elrevia.Vcl.SysConst:SRangeError"));
+			return new ERangeError(LoadResString(typeof(SysConst), "Elrevia.Vcl.SysConst:SRangeError"));
 		}
 
-		public static long sl(double X) { return Trunc(X); }
 		public static long Trunc(double X) { return checked((long)global::System.Math.Truncate(X)); }
 
 		/// <summary>
 		/// Val for Integer, LongWord, Int64 and UInt64: Code is 0 on success, else the one-based
 		/// position of the first character that could not be read.
 		/// </summary>
-		public static int sm(string S, ref int Code)
+		public static int ValLong(string S, ref int Code)
 		{
 			bool LNegative;
 			ulong LValue = ValDigits(S, ref Code, out LNegative, int.MaxValue, 1UL + int.MaxValue);
 			return unchecked((int)(LNegative ? 0 - LValue : LValue));
 		}
 
-		public static uint sn(string S, ref int Code)
+		public static uint ValLongWord(string S, ref int Code)
 		{
 			bool LNegative;
 			return (uint)ValDigits(S, ref Code, out LNegative, uint.MaxValue, 0);
 		}
 
-		public static long so(string S, ref int Code)
+		public static long ValInt64(string S, ref int Code)
 		{
 			bool LNegative;
 			ulong LValue = ValDigits(S, ref Code, out LNegative, long.MaxValue, 1UL + long.MaxValue);
 			return unchecked((long)(LNegative ? 0 - LValue : LValue));
 		}
 
-		public static ulong sp(string S, ref int Code)
+		public static ulong ValUInt64(string S, ref int Code)
 		{
 			bool LNegative;
 			return ValDigits(S, ref Code, out LNegative, ulong.MaxValue, 0);
@@ -123,7 +120,7 @@ namespace Elrevia.Delphi.Units
 		/// <summary>
 		/// Compares two strings ordinally; null equals "".
 		/// </summary>
-		public static int th(string S1, string S2)
+		public static int CompareStrings(string S1, string S2)
 		{
 			return string.CompareOrdinal(S1 ?? "", S2 ?? "");
 		}
@@ -131,7 +128,7 @@ namespace Elrevia.Delphi.Units
 		/// <summary>
 		/// Copy: Count characters from the one-based Index, clamped to the string.
 		/// </summary>
-		public static string tj(string S, int Index, int Count)
+		public static string Copy(string S, int Index, int Count)
 		{
 			int LLength = (S != null) ? S.Length : 0;
 			if (Index < 1) Index = 1;
@@ -143,7 +140,7 @@ namespace Elrevia.Delphi.Units
 		/// <summary>
 		/// Delete: removes Count characters from the one-based Index, clamped to the string.
 		/// </summary>
-		public static void tk(ref string S, int Index, int Count)
+		public static void Delete(ref string S, int Index, int Count)
 		{
 			int LLength = (S != null) ? S.Length : 0;
 			if (Index < 1 || Index > LLength || Count <= 0) return;
@@ -151,11 +148,11 @@ namespace Elrevia.Delphi.Units
 			S = S.Remove(Index - 1, Count);
 		}
 
-		public static string tp(char Ch) { return new string(Ch, 1); }
+		public static string CharToString(char Ch) { return new string(Ch, 1); }
 
-		public static byte[] tr(string S) { return global::System.Text.Encoding.Default.GetBytes(S ?? ""); }
+		public static byte[] BytesOf(string S) { return global::System.Text.Encoding.Default.GetBytes(S ?? ""); }
 
-		public static string ts(byte[] S) { return (S != null) ? global::System.Text.Encoding.Default.GetString(S) : ""; }
+		public static string StringOf(byte[] S) { return (S != null) ? global::System.Text.Encoding.Default.GetString(S) : ""; }
 
 		/// <summary>
 		/// 0 is the program's path and n the n-th argument; "" past the last.

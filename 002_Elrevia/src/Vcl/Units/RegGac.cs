@@ -71,14 +71,14 @@ namespace Elrevia.Vcl.Units
         {
             // Raises ERegistryException with the invalid-type message, formatted with the value
             // name that failed to read.
-            throw ERegistryException.CreateFmt(ERegistryException.dx.sh, Elrevia.Delphi.Units.System.sk(typeof(RTLConsts), "Elrevia.Vcl.RTLConsts:SInvalidRegType"), new object[] { Name });
+            throw ERegistryException.CreateFmt(ERegistryException.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof(RTLConsts), "Elrevia.Vcl.RTLConsts:SInvalidRegType"), new object[] { Name });
         }
 
         internal static bool IsRelative([System.Runtime.InteropServices.In] string Value)
         {
             // A key path is absolute only when it is non-empty and starts with a backslash; an
             // empty path counts as relative.
-            return !(Elrevia.Delphi.Units.System.th(Value, "") != 0 && Convert.ToChar(Value[0]) == '\\');
+            return !(Elrevia.Delphi.Units.System.CompareStrings(Value, "") != 0 && Convert.ToChar(Value[0]) == '\\');
         }
 
         /// <summary>
@@ -278,8 +278,8 @@ namespace RegGac.Units
             {
                 // Keeps the caught exception in the runtime's exception slot, unwrapping non-CLS
                 // exceptions, and then clears it, so the error is dropped.
-                Elrevia.Delphi.Units.System.sj = E is System.Runtime.CompilerServices.RuntimeWrappedException ? ((System.Runtime.CompilerServices.RuntimeWrappedException)E).WrappedException : E;
-                Elrevia.Delphi.Units.System.sj = null;
+                Elrevia.Delphi.Units.System.ExceptObject = E is System.Runtime.CompilerServices.RuntimeWrappedException ? ((System.Runtime.CompilerServices.RuntimeWrappedException)E).WrappedException : E;
+                Elrevia.Delphi.Units.System.ExceptObject = null;
                 return -1;
             }
         }

@@ -191,7 +191,7 @@ namespace Elrevia.Vcl.Units
 		public static string UpperCase([In] string S, TLocaleOptions LocaleOptions)
 		{
 			string result;
-			if(DelphiSystem.th(S, null) != 0)
+			if(DelphiSystem.CompareStrings(S, null) != 0)
 			{
 				if(LocaleOptions == TLocaleOptions.loUserLocale)
 				{
@@ -312,7 +312,7 @@ namespace Elrevia.Vcl.Units
 			bool done;
 			StringBuilder builder;
 			string result;
-			if(DelphiSystem.th(S, "") == 0 || S[p - 1] != QuoteChar)
+			if(DelphiSystem.CompareStrings(S, "") == 0 || S[p - 1] != QuoteChar)
 			{
 				result = "";
 			}
@@ -329,13 +329,13 @@ namespace Elrevia.Vcl.Units
 					{
 						if(p == length || S[p + 1 - 1] != QuoteChar)
 						{
-							builder.Append(DelphiSystem.tj(S, start, p - start));
+							builder.Append(DelphiSystem.Copy(S, start, p - start));
 							done = true;
 						}
 						else
 						{
 							p = p + 1;
-							builder.Append(DelphiSystem.tj(S, start, p - start));
+							builder.Append(DelphiSystem.Copy(S, start, p - start));
 							start = p + 1;
 						}
 					}
@@ -412,7 +412,7 @@ namespace Elrevia.Vcl.Units
 		{
 			bool result;
 			int errorCode = 0;
-			Value = DelphiSystem.sm(S, ref errorCode);
+			Value = DelphiSystem.ValLong(S, ref errorCode);
 			result = errorCode == 0;
 			return result;
 		}
@@ -421,7 +421,7 @@ namespace Elrevia.Vcl.Units
 		{
 			bool result;
 			int errorCode = 0;
-			Value = DelphiSystem.sn(S, ref errorCode);
+			Value = DelphiSystem.ValLongWord(S, ref errorCode);
 			result = errorCode == 0;
 			return result;
 		}
@@ -430,7 +430,7 @@ namespace Elrevia.Vcl.Units
 		{
 			bool result;
 			int errorCode = 0;
-			Value = DelphiSystem.so(S, ref errorCode);
+			Value = DelphiSystem.ValInt64(S, ref errorCode);
 			result = errorCode == 0;
 			return result;
 		}
@@ -439,7 +439,7 @@ namespace Elrevia.Vcl.Units
 		{
 			bool result;
 			int errorCode = 0;
-			Value = DelphiSystem.sp(S, ref errorCode);
+			Value = DelphiSystem.ValUInt64(S, ref errorCode);
 			result = errorCode == 0;
 			return result;
 		}
@@ -462,7 +462,7 @@ namespace Elrevia.Vcl.Units
 			if((Flags & TReplaceFlags.rfIgnoreCase) != 0)
 			{
 				string upperStr;
-				if(DelphiSystem.th(S, null) != 0)
+				if(DelphiSystem.CompareStrings(S, null) != 0)
 				{
 					upperStr = S.ToUpper();
 				}
@@ -472,7 +472,7 @@ namespace Elrevia.Vcl.Units
 				}
 				searchStr = upperStr;
 				string upperPattern;
-				if(DelphiSystem.th(OldPattern, null) != 0)
+				if(DelphiSystem.CompareStrings(OldPattern, null) != 0)
 				{
 					upperPattern = OldPattern.ToUpper();
 				}
@@ -489,7 +489,7 @@ namespace Elrevia.Vcl.Units
 			}
 			remaining = S;
 			builder = new StringBuilder();
-			while(DelphiSystem.th(searchStr, "") != 0)
+			while(DelphiSystem.CompareStrings(searchStr, "") != 0)
 			{
 				position = DelphiSystem.Pos(pattern, searchStr);
 				if(position == 0)
@@ -502,13 +502,13 @@ namespace Elrevia.Vcl.Units
 				// they stay aligned.
 				builder.Append(remaining, 0, position - 1);
 				builder.Append(NewPattern);
-				remaining = DelphiSystem.tj(remaining, position + ((OldPattern != null) ? OldPattern.Length : 0), int.MaxValue);
+				remaining = DelphiSystem.Copy(remaining, position + ((OldPattern != null) ? OldPattern.Length : 0), int.MaxValue);
 				if((Flags & TReplaceFlags.rfReplaceAll) == 0)
 				{
 					builder.Append(remaining);
 					break;
 				}
-				searchStr = DelphiSystem.tj(searchStr, position + ((pattern != null) ? pattern.Length : 0), int.MaxValue);
+				searchStr = DelphiSystem.Copy(searchStr, position + ((pattern != null) ? pattern.Length : 0), int.MaxValue);
 			}
 			result = builder.ToString();
 			return result;
@@ -532,7 +532,7 @@ namespace Elrevia.Vcl.Units
 					if(count > 0) Array.Copy(oldStrs, newStrs, count);
 				}
 				SysUtils.TrueBoolStrs[0] = "True";
-				SysUtils.TrueBoolStrs[1] = DelphiSystem.tp("True"[0]);
+				SysUtils.TrueBoolStrs[1] = DelphiSystem.CharToString("True"[0]);
 			}
 			if((((SysUtils.FalseBoolStrs != null) ? SysUtils.FalseBoolStrs.Length : 0) == 0))
 			{
@@ -546,7 +546,7 @@ namespace Elrevia.Vcl.Units
 					if(count > 0) Array.Copy(oldStrs, newStrs, count);
 				}
 				SysUtils.FalseBoolStrs[0] = "False";
-				SysUtils.FalseBoolStrs[1] = DelphiSystem.tp("False"[0]);
+				SysUtils.FalseBoolStrs[1] = DelphiSystem.CharToString("False"[0]);
 			}
 		}
 
@@ -557,7 +557,7 @@ namespace Elrevia.Vcl.Units
 			bool result;
 			if(!SysUtils.TryStrToBool(S, out result, StrOnlyTest))
 			{
-				SysUtils.ConvertErrorFmt(DelphiSystem.sk(typeof(SysConst),
+				SysUtils.ConvertErrorFmt(DelphiSystem.LoadResString(typeof(SysConst),
 								"Elrevia.Vcl.SysConst:SInvalidBoolean"),
 									new object[] { S });
 			}
@@ -663,25 +663,25 @@ namespace Elrevia.Vcl.Units
 		internal static void AdjustFormatProvider(NumberFormatInfo AFormat,
 			bool AdjustCurrencyFormat)
 		{
-			if(DelphiSystem.th(AFormat.CurrencyDecimalSeparator, SysUtils.DecimalSeparator) != 0)
+			if(DelphiSystem.CompareStrings(AFormat.CurrencyDecimalSeparator, SysUtils.DecimalSeparator) != 0)
 			{
 				AFormat.CurrencyDecimalSeparator = SysUtils.DecimalSeparator;
 			}
-			if(DelphiSystem.th(AFormat.CurrencyGroupSeparator, SysUtils.ThousandSeparator) != 0)
+			if(DelphiSystem.CompareStrings(AFormat.CurrencyGroupSeparator, SysUtils.ThousandSeparator) != 0)
 			{
 				AFormat.CurrencyGroupSeparator = SysUtils.ThousandSeparator;
 			}
-			if(DelphiSystem.th(AFormat.NumberDecimalSeparator, SysUtils.DecimalSeparator) != 0)
+			if(DelphiSystem.CompareStrings(AFormat.NumberDecimalSeparator, SysUtils.DecimalSeparator) != 0)
 			{
 				AFormat.NumberDecimalSeparator = SysUtils.DecimalSeparator;
 			}
-			if(DelphiSystem.th(AFormat.NumberGroupSeparator, SysUtils.ThousandSeparator) != 0)
+			if(DelphiSystem.CompareStrings(AFormat.NumberGroupSeparator, SysUtils.ThousandSeparator) != 0)
 			{
 				AFormat.NumberGroupSeparator = SysUtils.ThousandSeparator;
 			}
 			if(AdjustCurrencyFormat)
 			{
-				if(DelphiSystem.th(AFormat.CurrencySymbol, SysUtils.CurrencyString) != 0)
+				if(DelphiSystem.CompareStrings(AFormat.CurrencySymbol, SysUtils.CurrencyString) != 0)
 				{
 					AFormat.CurrencySymbol = SysUtils.CurrencyString;
 				}
@@ -712,7 +712,7 @@ namespace Elrevia.Vcl.Units
 
 		internal static void ThrowInvalidFormat()
 		{
-			throw new FormatException(DelphiSystem.sk(typeof(DelphiSystem),
+			throw new FormatException(DelphiSystem.LoadResString(typeof(DelphiSystem),
 					"Elrevia.Delphi.System:SInvalidFormatString"));
 		}
 
@@ -1278,7 +1278,7 @@ Value, CurrSymbol});
 					isExponent = false;
 					// decimals is the number of fractional digits left after the integer digits
 					// use up part of Precision. For fixed formats it is further capped by Digits.
-					decimals = (int) (Precision - DelphiSystem.sl(magnitude) - 1L);
+					decimals = (int) (Precision - DelphiSystem.Trunc(magnitude) - 1L);
 					if(Format == TFloatFormat.ffGeneral)
 					{
 						formatString = DelphiSystem.StringOfChar('#', decimals);
@@ -1548,7 +1548,7 @@ Value, CurrSymbol});
 							}
 							else
 							{
-								index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.tp(ch));
+								index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.CharToString(ch));
 							}
 							// Only the hour tokens seen since the last am/pm marker are switched.
 							// The positions are then cleared so that later hours stay 24-hour
@@ -1584,7 +1584,7 @@ Value, CurrSymbol});
 						// copied and no closing quote is added.
 						case '"':
 						case '\'':
-							index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.tp(ch));
+							index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.CharToString(ch));
 							count = 0;
 							for(; index + count <= length && Format[index + count - 1] != ch; count++)
 							{
@@ -1593,7 +1593,7 @@ Value, CurrSymbol});
 							index += count;
 							if(index <= length)
 							{
-								index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.tp(ch));
+								index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.CharToString(ch));
 							}
 							break;
 						case 'Z':
@@ -1622,7 +1622,7 @@ Value, CurrSymbol});
 							index = SysUtils.AddStringToFormat(builder, index, "s");
 							break;
 						default:
-							index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.tp(ch));
+							index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.CharToString(ch));
 							break;
 						}
 					}
@@ -1726,7 +1726,7 @@ Value, CurrSymbol});
 							index = SysUtils.AddStringToFormat(builder, index, "'");
 							while(index <= length && Format[index - 1] != '\'')
 							{
-								index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.tp(Format[index - 1]));
+								index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.CharToString(Format[index - 1]));
 							}
 							if(index <= length)
 							{
@@ -1738,7 +1738,7 @@ Value, CurrSymbol});
 							// becomes 'h'. A trailing lone backslash is kept as is.
 							if(index < length)
 							{
-								builder.Append(SysUtils.QuotedStr(DelphiSystem.tp(Format[index + 1 - 1]), '\''));
+								builder.Append(SysUtils.QuotedStr(DelphiSystem.CharToString(Format[index + 1 - 1]), '\''));
 								index += 2;
 							}
 							else
@@ -1787,7 +1787,7 @@ Value, CurrSymbol});
 							}
 							break;
 						default:
-							index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.tp(Format[index - 1]));
+							index = SysUtils.AddStringToFormat(builder, index, DelphiSystem.CharToString(Format[index - 1]));
 							break;
 						}
 					}
@@ -1880,8 +1880,8 @@ Value, CurrSymbol});
 			EOSError E;
 			if(LastError != 0)
 			{
-				EOSError.ErrorKind kind = EOSError.ErrorKind.pn;
-				string message = DelphiSystem.sk(typeof(SysConst), "Elrevia.Vcl.SysConst:SOSError");
+				EOSError.MetaClass kind = EOSError.MetaClass.Instance;
+				string message = DelphiSystem.LoadResString(typeof(SysConst), "Elrevia.Vcl.SysConst:SOSError");
 				object[] args;
 				args =
 	new object[] {
@@ -1893,7 +1893,7 @@ Value, CurrSymbol});
 			}
 			else
 			{
-				E = new EOSError(DelphiSystem.sk(typeof(SysConst), "Elrevia.Vcl.SysConst:SUnkOSError"));
+				E = new EOSError(DelphiSystem.LoadResString(typeof(SysConst), "Elrevia.Vcl.SysConst:SUnkOSError"));
 			}
 			// The code is stored on the exception in both branches, including zero.
 			E.ErrorCode = (uint) LastError;
@@ -1984,9 +1984,9 @@ Value, CurrSymbol});
 
 		public static string ExtractFilePath([In] string FileName)
 		{
-			int position = SysUtils.LastDelimiter(DelphiSystem.tp(SysUtils.PathDelim) +
-					DelphiSystem.tp(SysUtils.DriveDelim), FileName);
-			string Result = DelphiSystem.tj(FileName, 1, position);
+			int position = SysUtils.LastDelimiter(DelphiSystem.CharToString(SysUtils.PathDelim) +
+					DelphiSystem.CharToString(SysUtils.DriveDelim), FileName);
+			string Result = DelphiSystem.Copy(FileName, 1, position);
 			return Result;
 		}
 
@@ -2026,7 +2026,7 @@ Value, CurrSymbol});
 			string Result = S;
 			if(!SysUtils.IsPathDelimiter(Result, (Result != null) ? Result.Length : 0))
 			{
-				Result = Result + DelphiSystem.tp(SysUtils.PathDelim);
+				Result = Result + DelphiSystem.CharToString(SysUtils.PathDelim);
 			}
 			return Result;
 		}
@@ -2037,7 +2037,7 @@ Value, CurrSymbol});
 		public static int LastDelimiter([In] string Delimiters, [In] string S)
 		{
 			int result;
-			if(DelphiSystem.th(S, null) != 0)
+			if(DelphiSystem.CompareStrings(S, null) != 0)
 			{
 				result = S.LastIndexOfAny(StrUtils.CharArrayOf(Delimiters)) + 1;
 			}
@@ -2093,7 +2093,7 @@ Value, CurrSymbol});
 		/// </summary>
 		internal static CultureInfo FindCultureByLanguage([In] string Lang)
 		{
-			if(DelphiSystem.th(Lang, "") != 0)
+			if(DelphiSystem.CompareStrings(Lang, "") != 0)
 			{
 				CultureInfo[] cultures;
 				if(((Lang != null) ? Lang.Length : 0) == 3)
@@ -2167,7 +2167,7 @@ Value, CurrSymbol});
 								value = key.GetValue(string.Empty);
 							}
 							string locale = value as string;
-							if(locale != null && DelphiSystem.th(locale, "") != 0)
+							if(locale != null && DelphiSystem.CompareStrings(locale, "") != 0)
 							{
 								// Three- or two-letter language names are looked up only when
 								// there is no entry assembly. Otherwise the value must be a
@@ -2185,8 +2185,8 @@ Value, CurrSymbol});
 									}
 									catch(Exception E)
 									{
-										DelphiSystem.sj = E;
-										DelphiSystem.sj = null;
+										DelphiSystem.ExceptObject = E;
+										DelphiSystem.ExceptObject = null;
 									}
 								}
 							}
@@ -2200,12 +2200,12 @@ Value, CurrSymbol});
 				}
 				catch(SecurityException E)
 				{
-					DelphiSystem.sj = E;
-					DelphiSystem.sj = null;
+					DelphiSystem.ExceptObject = E;
+					DelphiSystem.ExceptObject = null;
 				}
 				catch(Exception E)
 				{
-					DelphiSystem.sj = E;
+					DelphiSystem.ExceptObject = E;
 					throw;
 				}
 				if(SysUtils.OverrideUICulture == null)
