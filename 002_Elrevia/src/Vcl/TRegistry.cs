@@ -100,7 +100,7 @@ namespace Elrevia.Vcl {
             String LocalKey;
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
-            // Absolute paths go through tk before use and are opened against RootKey, whatever key
+            // Absolute paths have their leading delimiter deleted before use and are opened against RootKey, whatever key
             // is current.
             if (!Relative) {
                 Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));

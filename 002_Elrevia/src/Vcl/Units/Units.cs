@@ -1,11 +1,11 @@
 namespace Elrevia.Vcl.Units
 {
 	/// <summary>
-	/// Resource unit of the runtime's messages; its strings are loaded through System.sk.
+	/// Resource unit of the runtime's messages; its strings are loaded through System.LoadResString.
 	/// </summary>
 	public sealed class SysConst { }
 	/// <summary>
-	/// Resource unit of the class library's messages; its strings are loaded through System.sk.
+	/// Resource unit of the class library's messages; its strings are loaded through System.LoadResString.
 	/// </summary>
 	public sealed class RTLConsts { }
 	/// <summary>
