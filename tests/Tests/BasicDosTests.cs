@@ -9,7 +9,7 @@ namespace Tests
 {
     public class BasicDosTests
     {
-        // B1: started as a user starts it, a key and Enter, then a name typed; the kernel greets the name, then traces its tests and idles.
+        // Started as a user starts it, a key and Enter, then a name typed; the kernel greets the name, then traces its tests and idles.
         [Fact]
         public void BootsGreetsUserAndTracesTests()
         {

@@ -12,7 +12,7 @@ namespace Tests
 		private static readonly string Dir = AppDomain.CurrentDomain.BaseDirectory;
 		private const string Key = @"SOFTWARE\Microsoft\.NETFramework\AssemblyFolders\Foo.dll";
 
-		// E21: RegGac.exe run as a user runs it, for an install and then an uninstall.
+		// RegGac.exe run as a user runs it, for an install and then an uninstall.
 		[Fact]
 		public void InstallThenUninstallAssembly()
 		{

@@ -22,7 +22,6 @@ namespace Tests
 			Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(Root.Substring(1), false);
 		}
 
-		// E16
 		[Fact]
 		public void KeysOpenCreateAndClose()
 		{
@@ -45,7 +44,6 @@ namespace Tests
 			Assert.Equal(131097u, Reg.Access);
 		}
 
-		// E17
 		[Fact]
 		public void ValuesWriteAndReadBack()
 		{
@@ -106,7 +104,6 @@ namespace Tests
 			Assert.False(Reg.ValueExists("kept"));
 		}
 
-		// E18
 		[Fact]
 		public void ListRenameMoveAndDelete()
 		{
@@ -138,7 +135,6 @@ namespace Tests
 			Assert.False(Reg.KeyExists(Root + @"\ro"));
 		}
 
-		// E19
 		[Fact]
 		public void HiveFilesAndConnect()
 		{
@@ -188,7 +184,6 @@ namespace Tests
 			public void DefaultHandler(ref object Message) { Message = "handled " + Message; }
 		}
 
-		// E20
 		[Fact]
 		public void ClassInformation()
 		{

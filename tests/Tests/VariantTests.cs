@@ -26,7 +26,7 @@ namespace Tests
 		private static string Text(string AName) { return Elrevia.Delphi.Units.System.LoadResString(typeof(Elrevia.Vcl.Units.SysConst), "Elrevia.Vcl.SysConst:" + AName); }
 
 		[Fact]
-		public void E1_ConversionsBetweenVariantTypes()
+		public void ConversionsBetweenVariantTypes()
 		{
 			Assert.Equal(42, V.ToInt32("42"));
 			Assert.Equal(2, V.ToInt32(2.5));
@@ -42,7 +42,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E1_NullAndBooleanRules()
+		public void NullAndBooleanRules()
 		{
 			Assert.Throws<EVariantTypeCastError>(() => V.ToInt32(Nul));
 			Assert.Contains("Integer", Assert.Throws<EVariantTypeCastError>(() => V.ToDBNull(5)).Message);
@@ -65,7 +65,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E1_FailedCastsRaiseCastAndOverflowErrors()
+		public void FailedCastsRaiseCastAndOverflowErrors()
 		{
 			var LCast = Assert.Throws<EVariantTypeCastError>(() => V.ToDouble("abc"));
 			Assert.Contains("String", LCast.Message);
@@ -79,7 +79,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E2_Arithmetic()
+		public void Arithmetic()
 		{
 			Assert.Equal(5, V.op_Addition(2, 3));
 			Assert.Equal(-1L, V.op_Subtraction(2L, 3));
@@ -97,7 +97,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E2_OverflowWidens()
+		public void OverflowWidens()
 		{
 			Assert.Equal(2147483648L, V.op_Addition(int.MaxValue, 1));
 			Assert.Equal(4294967296L, V.op_Multiply(65536, 65536));
@@ -107,7 +107,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E2_StringsDatesEmptyAndObjects()
+		public void StringsDatesEmptyAndObjects()
 		{
 			Assert.Equal("12", V.op_Addition("1", "2"));
 			Assert.Equal(3.0, V.op_Addition("1", 2));
@@ -121,7 +121,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E2_DivideByZero()
+		public void DivideByZero()
 		{
 			Assert.Throws<DivideByZeroException>(() => V.op_Division(1, 0));
 			Assert.Throws<DivideByZeroException>(() => V.op_Division(1.5, 0.0));
@@ -131,7 +131,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E2_NullStrictOperations()
+		public void NullStrictOperations()
 		{
 			Assert.Same(Nul, V.op_Addition(Nul, 1));
 			Assert.Same(Nul, V.op_UnaryNegation(Nul));
@@ -145,7 +145,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E3_LogicAndBits()
+		public void LogicAndBits()
 		{
 			Assert.Equal(false, V.op_LogicalAnd(true, false));
 			Assert.Equal(15, V.op_LogicalOr(12, 3));
@@ -158,7 +158,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E3_NullIsThreeValued()
+		public void NullIsThreeValued()
 		{
 			Assert.Equal(false, V.op_LogicalAnd(Nul, false));
 			Assert.Same(Nul, V.op_LogicalAnd(Nul, true));
@@ -168,7 +168,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E4_Comparisons()
+		public void Comparisons()
 		{
 			Assert.True(V.op_Equality(3, 3.0));
 			Assert.True(V.op_Inequality(3, 4L));
@@ -192,7 +192,7 @@ namespace Tests
 		[InlineData(TNullCompareRule.ncrStrict, TNullCompareRule.ncrLoose, "False", "True")]
 		[InlineData(TNullCompareRule.ncrError, TNullCompareRule.ncrLoose, "error", "True")]
 		[InlineData(TNullCompareRule.ncrLoose, TNullCompareRule.ncrError, "True", "error")]
-		public void E4_NullEqualityAndMagnitudeRules(TNullCompareRule AEquality, TNullCompareRule AMagnitude, string AEqual, string ALess)
+		public void NullEqualityAndMagnitudeRules(TNullCompareRule AEquality, TNullCompareRule AMagnitude, string AEqual, string ALess)
 		{
 			try
 			{
@@ -206,7 +206,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E5_VariantArrays()
+		public void VariantArrays()
 		{
 			object LArray = V.ArrayCreate(new[] { 1, 3, 0, 1 }, typeof(int));
 			Assert.Equal(2, V.ArrayDimCount(LArray));
@@ -223,7 +223,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E5_ArrayErrors()
+		public void ArrayErrors()
 		{
 			Assert.Equal(Text("SVarArrayCreate"), Assert.Throws<EVariantError>(() => V.ArrayCreate(new[] { 1, 2, 3 }, typeof(int))).Message);
 			Assert.Equal(Text("SVarNotArray"), Assert.Throws<EVariantError>(() => V.ArrayLowBound(5, 1)).Message);
@@ -232,7 +232,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E6_ErrorValuesAndMessages()
+		public void ErrorValuesAndMessages()
 		{
 			var LError = new InvalidOperationException("x");
 			Assert.True(V.IsError(V.FromException(LError)));
@@ -251,7 +251,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void E7_DynamicInvocationAndUnification()
+		public void DynamicInvocationAndUnification()
 		{
 			object LResult, LLeft, LRight;
 			Assert.True(V.FindTypeInvoke(typeof(Math), null, new[] { "Max" }, new object[] { 2, 5 }, out LResult));
@@ -286,7 +286,7 @@ namespace Tests
 		[InlineData(typeof(InvalidCastException), typeof(EVariantTypeCastError))]
 		[InlineData(typeof(DivideByZeroException), typeof(DivideByZeroException))]
 		[InlineData(typeof(InvalidOperationException), null)]
-		public void E7_HandleExceptionTranslation(Type ARaised, Type AExpected)
+		public void HandleExceptionTranslation(Type ARaised, Type AExpected)
 		{
 			var LFailure = new TargetInvocationException((Exception)Activator.CreateInstance(ARaised));
 			Assert.Equal(AExpected, Record.Exception(() => V.HandleExceptionTranslation(LFailure, 8, 3))?.GetType());
