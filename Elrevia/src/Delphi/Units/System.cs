@@ -152,7 +152,7 @@ namespace Elrevia.Delphi.Units
 
 		public static byte[] BytesOf(string S) { return global::System.Text.Encoding.Default.GetBytes(S ?? ""); }
 
-		public static string StringOf(byte[] S) { return (S != null) ? global::System.Text.Encoding.Default.GetString(S) : ""; }
+		public static string StringOf(byte[] Bytes) { return (Bytes != null) ? global::System.Text.Encoding.Default.GetString(Bytes) : ""; }
 
 		/// <summary>
 		/// 0 is the program's path and n the n-th argument; "" past the last.
