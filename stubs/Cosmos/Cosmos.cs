@@ -1,4 +1,4 @@
-// Stands in for the Cosmos OS kit, which these machines lack: only the members Program.cs uses.
+// Stands in for the Cosmos OS kit, which these machines lack: only the members the BASIC-DOS console program (BASICDOSConsoleVersion/src/Program.cs) uses.
 using System;
 using System.Reflection;
 
