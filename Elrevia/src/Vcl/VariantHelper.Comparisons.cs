@@ -463,7 +463,7 @@ public partial class VariantHelper : TClassHelperBase
 			}
 			catch (Exception varException)
 			{
-				// A non-CLS exception is unwrapped so that CurrentException holds the real error
+				// A non-CLS exception is unwrapped so that ExceptObject holds the real error
 				// while the fallback runs. It is reset to null afterwards so the handled error
 				// does not leak.
 				Elrevia.Delphi.Units.System.ExceptObject = varException is RuntimeWrappedException ? ((RuntimeWrappedException)varException).WrappedException : varException;
@@ -876,7 +876,7 @@ public partial class VariantHelper : TClassHelperBase
 						Result = false;
 						Elrevia.Delphi.Units.System.ExceptObject = null;
 					}
-					// CurrentException is cleared again whichever inner path was taken.
+					// ExceptObject is cleared again whichever inner path was taken.
 					Elrevia.Delphi.Units.System.ExceptObject = null;
 				}
 			}
