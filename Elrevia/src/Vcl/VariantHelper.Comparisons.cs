@@ -1115,8 +1115,7 @@ public partial class VariantHelper : TClassHelperBase
     public static object op_Implicit([In] System.DBNull AValue)
     {
 		// DBNull is passed through unchanged as the variant value.
-		object Result = AValue;
-		return Result;
+		return AValue;
     }
 
     /// <summary>Implicit convert short to Variant</summary>
@@ -1125,8 +1124,7 @@ public partial class VariantHelper : TClassHelperBase
     public static object op_Implicit([In] short AValue)
     {
 		// The short value is boxed as a short, so its original type is preserved.
-		object Result = AValue;
-		return Result;
+		return AValue;
     }
 }
 
