@@ -525,8 +525,7 @@ public partial class VariantHelper : TClassHelperBase
 				catch (Exception varException)
 				{
 					Elrevia.Delphi.Units.System.ExceptObject = varException;
-					Exception e = varException;
-					UnhandledOperationException(e, "Equal", ALeft, ARight);
+					UnhandledOperationException(varException, "Equal", ALeft, ARight);
 					Result = false;
 					Elrevia.Delphi.Units.System.ExceptObject = null;
 				}
@@ -641,8 +640,7 @@ public partial class VariantHelper : TClassHelperBase
 				catch (Exception varException)
 				{
 					Elrevia.Delphi.Units.System.ExceptObject = varException;
-					Exception e = varException;
-					UnhandledOperationException(e, "NotEqual", ALeft, ARight);
+					UnhandledOperationException(varException, "NotEqual", ALeft, ARight);
 					// A failure is reported and yields false, which is the same value that
 					// equality failure gives.
 					Result = false;
@@ -871,8 +869,7 @@ public partial class VariantHelper : TClassHelperBase
 					catch (Exception varException1)
 					{
 						Elrevia.Delphi.Units.System.ExceptObject = varException1;
-						Exception e1 = varException1;
-						UnhandledOperationException(e1, "LessThanOrEqual", ALeft, ARight);
+						UnhandledOperationException(varException1, "LessThanOrEqual", ALeft, ARight);
 						Result = false;
 						Elrevia.Delphi.Units.System.ExceptObject = null;
 					}
@@ -1095,8 +1092,7 @@ public partial class VariantHelper : TClassHelperBase
 					catch (Exception varException1)
 					{
 						Elrevia.Delphi.Units.System.ExceptObject = varException1;
-						Exception e1 = varException1;
-						UnhandledOperationException(e1, "GreaterThanOrEqual", ALeft, ARight);
+						UnhandledOperationException(varException1, "GreaterThanOrEqual", ALeft, ARight);
 						Result = false;
 						Elrevia.Delphi.Units.System.ExceptObject = null;
 					}
