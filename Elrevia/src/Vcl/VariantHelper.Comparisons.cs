@@ -513,8 +513,7 @@ public partial class VariantHelper : TClassHelperBase
 				Result = (varRel == TVariantRelationship.vrEqual);
 				break;
 			}
-			string name = "op_Equality";
-			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { name }, out Result) == false)
+			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { "op_Equality" }, out Result) == false)
 			{
 				try
 				{
@@ -628,8 +627,7 @@ public partial class VariantHelper : TClassHelperBase
 				Result = (varRel != TVariantRelationship.vrEqual);
 				break;
 			}
-			string name = "op_Inequality";
-			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { name }, out Result) == false)
+			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { "op_Inequality" }, out Result) == false)
 			{
 				try
 				{
@@ -745,8 +743,7 @@ public partial class VariantHelper : TClassHelperBase
 				Result = (varRel == TVariantRelationship.vrLessThan);
 				break;
 			}
-			string name = "op_LessThan";
-			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { name }, out Result) == false)
+			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { "op_LessThan" }, out Result) == false)
 			{
 				// Without a user operator, objects are ordered by their double conversion, and no
 				// error handling is applied here.
@@ -848,8 +845,7 @@ public partial class VariantHelper : TClassHelperBase
 				Result = (varRel==TVariantRelationship.vrEqual) || (varRel==TVariantRelationship.vrLessThan);
 				break;
 			}
-			string name = "op_LessThanOrEqual";
-			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { name }, out Result) == false)
+			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { "op_LessThanOrEqual" }, out Result) == false)
 			{
 				try
 				{
@@ -975,8 +971,7 @@ public partial class VariantHelper : TClassHelperBase
 				Result = (varRel == TVariantRelationship.vrGreaterThan);
 				break;
 			}
-			string name = "op_GreaterThan";
-			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { name }, out Result) == false)
+			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { "op_GreaterThan" }, out Result) == false)
 			{
 				Result = op_DblGreaterThan(ALeft, ARight);
 			}
@@ -1073,8 +1068,7 @@ public partial class VariantHelper : TClassHelperBase
 				Result = (varRel==TVariantRelationship.vrEqual) || (varRel==TVariantRelationship.vrGreaterThan);
 				break;
 			}
-			string name = "op_GreaterThanOrEqual";
-			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { name }, out Result) == false)
+			if (FindBinaryMethodInvoke(ALeft, ARight, new string[] { "op_GreaterThanOrEqual" }, out Result) == false)
 			{
 				try
 				{
