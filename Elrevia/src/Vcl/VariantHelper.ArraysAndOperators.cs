@@ -37,8 +37,7 @@ public partial class VariantHelper: TClassHelperBase{
       }
       // The array starts at the requested low bounds instead of always starting at zero. Its
       // element type is ASystemType.
-      object tmp1 = System.Array.CreateInstance(ASystemType, Lengths, LowBounds);
-      return tmp1;
+      return System.Array.CreateInstance(ASystemType, Lengths, LowBounds);
     }
 
     /// <summary>
@@ -52,8 +51,7 @@ public partial class VariantHelper: TClassHelperBase{
       for (int Index = 0; Index < Values.Length; Index++)
       { Values[Index] = AValues[Index];
       }
-      object tmp2 = Values;
-      return tmp2;
+      return Values;
     }
 
     [TMethodAttribute(38u)]
@@ -133,8 +131,7 @@ public partial class VariantHelper: TClassHelperBase{
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object get_Items([Variant]System.Object Self, [System.Runtime.InteropServices.InAttribute]params int[] AIndices)
-    { object Result = ArrayGetElement(Self, AIndices);
-      return Result;
+    { return ArrayGetElement(Self, AIndices);
     }
 
     /// <summary>
@@ -151,8 +148,7 @@ public partial class VariantHelper: TClassHelperBase{
     /// </summary>
     [TMethodAttribute(38u)]
     public static bool IsError([System.Runtime.InteropServices.InAttribute][Variant()]System. Object AValue)
-    { bool Result = AValue is System.Exception;
-      return Result;
+    { return AValue is System.Exception;
     }
 
     [TMethodAttribute(38u)]
@@ -191,8 +187,7 @@ public partial class VariantHelper: TClassHelperBase{
     [TMethodAttribute(38u)]
     [return: Variant]
     public static System.Object FromException([System.Runtime.InteropServices.InAttribute]System. Exception AException)
-    { object Result = AException;
-      return Result;
+    { return AException;
     }
 
     [TMethodAttribute(38u)]
@@ -211,15 +206,13 @@ public partial class VariantHelper: TClassHelperBase{
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Increment([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
-    { object Result = op_Addition(AValue, op_Implicit((sbyte)1));
-      return Result;
+    { return op_Addition(AValue, op_Implicit((sbyte)1));
     }
 
     [TMethodAttribute(32u)]
     [return: Variant]
     public static System.Object op_Decrement([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
-    { object Result = op_Subtraction(AValue, op_Implicit((sbyte)1));
-      return Result;
+    { return op_Subtraction(AValue, op_Implicit((sbyte)1));
     }
 
     [SpecialName()]
