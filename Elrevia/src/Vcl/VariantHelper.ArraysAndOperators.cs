@@ -220,10 +220,10 @@ public partial class VariantHelper: TClassHelperBase{
     [return: Variant]
     public static System.Object op_Trunc([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
     { object Result = null;
-      int AType;
-      switch (FindSimpleType(AValue, out AType))
+      int OperandType;
+      switch (FindSimpleType(AValue, out OperandType))
       { case TSimpleType.stErr:
-          VarInvalidOpError("Trunc", AType);
+          VarInvalidOpError("Trunc", OperandType);
           Result = Unassigned();
           break;
         case TSimpleType.stEmp:
@@ -269,10 +269,10 @@ public partial class VariantHelper: TClassHelperBase{
     [return: Variant]
     public static System.Object op_Round([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
     { object Result = null;
-      int AType;
-      switch (FindSimpleType(AValue, out AType))
+      int OperandType;
+      switch (FindSimpleType(AValue, out OperandType))
       { case TSimpleType.stErr:
-          VarInvalidOpError("Round", AType);
+          VarInvalidOpError("Round", OperandType);
           Result = Unassigned();
           break;
         case TSimpleType.stEmp:
@@ -314,10 +314,10 @@ public partial class VariantHelper: TClassHelperBase{
     [return: Variant]
     public static System.Object op_UnaryNegation([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
     { object Result = null;
-      int AType;
-      switch (FindSimpleType(AValue, out AType))
+      int OperandType;
+      switch (FindSimpleType(AValue, out OperandType))
       { case TSimpleType.stErr:
-          VarInvalidOpError("Negative", AType);
+          VarInvalidOpError("Negative", OperandType);
           Result = Unassigned();
           break;
         case TSimpleType.stEmp:
@@ -379,10 +379,10 @@ public partial class VariantHelper: TClassHelperBase{
     [return: Variant]
     public static System.Object op_UnaryPlus([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
     { object Result = null;
-      int AType;
-      switch (FindSimpleType(AValue, out AType))
+      int OperandType;
+      switch (FindSimpleType(AValue, out OperandType))
       { case TSimpleType.stErr:
-          VarInvalidOpError("Positive", AType);
+          VarInvalidOpError("Positive", OperandType);
           Result = Unassigned();
           break;
         case TSimpleType.stEmp:
@@ -759,10 +759,10 @@ public partial class VariantHelper: TClassHelperBase{
     [return: Variant]
     public static System.Object op_LogicalNot([System.Runtime.InteropServices.InAttribute][Variant]System.Object AValue)
     { object Result = null;
-      int AType;
-      switch (FindSimpleType(AValue, out AType))
+      int OperandType;
+      switch (FindSimpleType(AValue, out OperandType))
       { case TSimpleType.stErr:
-          VarInvalidOpError("LogicalNot", AType);
+          VarInvalidOpError("LogicalNot", OperandType);
           Result = Unassigned();
           break;
         case TSimpleType.stEmp:
@@ -780,10 +780,10 @@ public partial class VariantHelper: TClassHelperBase{
           break;
         case TSimpleType.stI32:
           // The type code is passed on so the result can keep the operand's integer width.
-          Result = NotInt32(AValue, AType);
+          Result = NotInt32(AValue, OperandType);
           break;
         case TSimpleType.stU32:
-          Result = NotUInt32(AValue, AType);
+          Result = NotUInt32(AValue, OperandType);
           break;
         case TSimpleType.stI64:
           Result = NotInt64(AValue);
