@@ -17,15 +17,15 @@ public partial class VariantHelper : TClassHelperBase
 		// Every case returns inside the switch. The trailing return only matters for a simple type
 		// this switch does not list, which yields null.
 		object Result = null;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 
 		// FindSimpleType picks one common type for the pair, and the switch dispatches on it. It
 		// also reports each operand's own type code, which the empty and null branches inspect.
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			// The error call is expected to raise. Unassigned is returned in case it does not.
@@ -113,13 +113,13 @@ public partial class VariantHelper : TClassHelperBase
 	public static object op_LogicalOr([In] [Variant] object ALeft, [In] [Variant] object ARight)
 	{
 		object Result = null;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("LogicalOr", LeftType, RightType);
@@ -200,13 +200,13 @@ public partial class VariantHelper : TClassHelperBase
 	public static object op_ExclusiveOr([In] [Variant] object ALeft, [In] [Variant] object ARight)
 	{
 		object Result = null;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("LogicalXor", LeftType, RightType);
@@ -275,13 +275,13 @@ public partial class VariantHelper : TClassHelperBase
 	public static object op_LeftShift([In] [Variant] object ALeft, [In] [Variant] object ARight)
 	{
 		object Result = null;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("LeftShift", LeftType, RightType);
@@ -347,13 +347,13 @@ public partial class VariantHelper : TClassHelperBase
 	public static object op_RightShift([In] [Variant] object ALeft, [In] [Variant] object ARight)
 	{
 		object Result = null;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("RightShift", LeftType, RightType);
@@ -417,14 +417,14 @@ public partial class VariantHelper : TClassHelperBase
     public static bool op_Equality([In] [Variant] object ALeft, [In] [Variant] object ARight)
     {
 		bool Result = false;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 		TVariantRelationship varRel;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("Equal", LeftType, RightType);
@@ -540,14 +540,14 @@ public partial class VariantHelper : TClassHelperBase
     public static bool op_Inequality([In] [Variant] object ALeft, [In] [Variant] object ARight)
     {
 		bool Result = false;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 		TVariantRelationship varRel;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("NotEqual", LeftType, RightType);
@@ -656,14 +656,14 @@ public partial class VariantHelper : TClassHelperBase
     public static bool op_LessThan([In] [Variant] object ALeft, [In] [Variant] object ARight)
     {
 		bool Result = false;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 		TVariantRelationship varRel;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("LessThan", LeftType, RightType);
@@ -760,14 +760,14 @@ public partial class VariantHelper : TClassHelperBase
     public static bool op_LessThanOrEqual([In] [Variant] object ALeft, [In] [Variant] object ARight)
     {
 		bool Result = false;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 		TVariantRelationship varRel;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("LessThanOrEqual", LeftType, RightType);
@@ -885,14 +885,14 @@ public partial class VariantHelper : TClassHelperBase
     public static bool op_GreaterThan([In] [Variant] object ALeft, [In] [Variant] object ARight)
     {
 		bool Result = false;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 		TVariantRelationship varRel;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("GreaterThan", LeftType, RightType);
@@ -986,14 +986,14 @@ public partial class VariantHelper : TClassHelperBase
     public static bool op_GreaterThanOrEqual([In] [Variant] object ALeft, [In] [Variant] object ARight)
     {
 		bool Result = false;
-		TSimpleType Type;
+		TSimpleType CommonType;
 		int LeftType;
 		int RightType;
 		TVariantRelationship varRel;
 
-		Type = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
+		CommonType = FindSimpleType(ALeft, ARight, out LeftType, out RightType);
 
-		switch (Type)
+		switch (CommonType)
 		{
 		case TSimpleType.stErr:
 			VarInvalidOpError("GreaterThanOrEqual", LeftType, RightType);
