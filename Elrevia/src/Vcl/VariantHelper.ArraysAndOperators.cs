@@ -65,7 +65,7 @@ public partial class VariantHelper: TClassHelperBase{
         else
         if (AValue is System.Collections.IList)
           Result = 1;
-        else VarInvalidArgError();;
+        else VarInvalidArgError();
       }
       return Result;
     }
@@ -80,8 +80,8 @@ public partial class VariantHelper: TClassHelperBase{
       if (IsArray(AValue))
       { if (AValue is System.Array)
           Result = (AValue as System.Array).GetLowerBound(checked(ADim - 1));
-        else VarInvalidArgError();;
-      } else VarNotAnArrayError();;
+        else VarInvalidArgError();
+      } else VarNotAnArrayError();
       return Result;
     }
 
@@ -94,8 +94,8 @@ public partial class VariantHelper: TClassHelperBase{
       if (IsArray(AValue))
       { if (AValue is System.Array)
           Result = (AValue as System.Array).GetUpperBound(checked(ADim - 1));
-        else VarInvalidArgError();;
-      } else VarNotAnArrayError();;
+        else VarInvalidArgError();
+      } else VarNotAnArrayError();
       return Result;
     }
 
@@ -109,8 +109,8 @@ public partial class VariantHelper: TClassHelperBase{
         else
         if (((AIndices != null ? AIndices.Length : 0) == 1) && AValue is System.Collections.IList)
           Result = (AValue as System.Collections.IList)[AIndices[0]];
-        else VarInvalidArgError();;
-      } else VarNotAnArrayError();;
+        else VarInvalidArgError();
+      } else VarNotAnArrayError();
       return Result;
     }
 
@@ -123,8 +123,8 @@ public partial class VariantHelper: TClassHelperBase{
         else
         if (((AIndices != null ? AIndices.Length : 0) == 1) && AValue is System.Collections.IList)
           (AValue as System.Collections.IList)[AIndices[0]] = AData;
-        else VarInvalidArgError();;
-      } else VarNotAnArrayError();;
+        else VarInvalidArgError();
+      } else VarNotAnArrayError();
     }
 
     [SpecialName()]
