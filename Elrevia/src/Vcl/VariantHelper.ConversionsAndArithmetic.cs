@@ -11,98 +11,82 @@ public partial class VariantHelper:TClassHelperBase {
 /// </summary>
 public static object op_Implicit(int AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(float AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(double AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(DateTime AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(string AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(bool AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(decimal AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(sbyte AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(byte AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(ushort AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(uint AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(long AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(ulong AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(char AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(Currency AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(TDateTime AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 /// <summary>
@@ -111,22 +95,19 @@ return f;
 /// </summary>
 public static object FromExtended(double AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(byte[] AValue)
 {
-object f = AValue;
-return f;
+return AValue;
 }
 
 public static object op_Implicit(AnsiString AValue)
 {
 // The AnsiString data is turned into a string before boxing, so the result holds a string, not an
 // AnsiString.
-object f = op_Implicit(Elrevia.Delphi.Units.System.StringOf(AValue.Data));
-return f;
+return op_Implicit(Elrevia.Delphi.Units.System.StringOf(AValue.Data));
 }
 
 public static DBNull AsDBNull(object AValue)
