@@ -112,122 +112,102 @@ return op_Implicit(Elrevia.Delphi.Units.System.StringOf(AValue.Data));
 
 public static DBNull AsDBNull(object AValue)
 {
-DBNull f = ToDBNull(AValue);
-return f;
+return ToDBNull(AValue);
 }
 
 public static short AsInt16(object AValue)
 {
-short f = ToInt16(AValue);
-return f;
+return ToInt16(AValue);
 }
 
 public static int AsInt32(object AValue)
 {
-int f = ToInt32(AValue);
-return f;
+return ToInt32(AValue);
 }
 
 public static float AsSingle(object AValue)
 {
-float f = ToSingle(AValue);
-return f;
+return ToSingle(AValue);
 }
 
 public static double AsDouble(object AValue)
 {
-double f = ToDouble(AValue);
-return f;
+return ToDouble(AValue);
 }
 
 public static DateTime AsDateTime(object AValue)
 {
-DateTime f = ToDateTime(AValue);
-return f;
+return ToDateTime(AValue);
 }
 
 public static string AsString(object AValue)
 {
-string f = ToString(AValue);
-return f;
+return ToString(AValue);
 }
 
 public static bool AsBoolean(object AValue)
 {
-bool f = ToBoolean(AValue);
-return f;
+return ToBoolean(AValue);
 }
 
 public static decimal AsDecimal(object AValue)
 {
-decimal f = ToDecimal(AValue);
-return f;
+return ToDecimal(AValue);
 }
 
 public static sbyte AsSByte(object AValue)
 {
-sbyte f = ToSByte(AValue);
-return f;
+return ToSByte(AValue);
 }
 
 public static byte AsByte(object AValue)
 {
-byte f = ToByte(AValue);
-return f;
+return ToByte(AValue);
 }
 
 public static ushort AsUInt16(object AValue)
 {
-ushort f = ToUInt16(AValue);
-return f;
+return ToUInt16(AValue);
 }
 
 public static uint AsUInt32(object AValue)
 {
-uint f = ToUInt32(AValue);
-return f;
+return ToUInt32(AValue);
 }
 
 public static long AsInt64(object AValue)
 {
-long f = ToInt64(AValue);
-return f;
+return ToInt64(AValue);
 }
 
 public static ulong AsUInt64(object AValue)
 {
-ulong f = ToUInt64(AValue);
-return f;
+return ToUInt64(AValue);
 }
 
 public static char AsChar(object AValue)
 {
-char f = ToChar(AValue);
-return f;
+return ToChar(AValue);
 }
 
 public static Currency AsCurrency(object AValue)
 {
-Currency f = ToCurrency(AValue);
-return f;
+return ToCurrency(AValue);
 }
 
 public static TDateTime AsTDateTime(object AValue)
 {
-TDateTime f = ToTDateTime(AValue);
-return f;
+return ToTDateTime(AValue);
 }
 
 public static double AsExtended(object AValue)
 {
-double f = ToDouble(AValue);
-return f;
+return ToDouble(AValue);
 }
 
 public static byte[] AsBytes(object AValue)
 {
-byte[] f = ToBytes(AValue);
-return f;
+return ToBytes(AValue);
 }
 
 public static AnsiString AsAnsiString(object AValue)
@@ -243,15 +223,13 @@ return f;
 public static WordBool AsWordBool(object AValue)
 {
 // True becomes -1, with all bits set, and false becomes 0.
-WordBool f = (WordBool) (short)(-(ToBoolean(AValue) ? 1 : 0));
-return f;
+return (WordBool) (short)(-(ToBoolean(AValue) ? 1 : 0));
 }
 
 public static LongBool AsLongBool(object AValue)
 {
 // Same mapping as AsWordBool: true is -1 and false is 0.
-LongBool f = (LongBool) (-(ToBoolean(AValue) ? 1 : 0));
-return f;
+return (LongBool) (-(ToBoolean(AValue) ? 1 : 0));
 }
 
 /// <summary>
@@ -266,8 +244,7 @@ set_Items( FInstance, AIndices, AValue );
 
 public object GetItemAt(params int[] AIndices)
 {
-object f = get_Items( FInstance, AIndices );
-return f;
+return get_Items( FInstance, AIndices );
 }
 
 private static object ConvertFromString(object AValue, Type ASystemType)
