@@ -34,7 +34,7 @@ namespace Elrevia.Vcl {
         }
 
         internal void SetLazyWrite(Boolean Value) {
-            FCurrentKey.LazyWrite = (Boolean) (Value);
+            FCurrentKey.LazyWrite = Value;
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace Elrevia.Vcl {
         /// </summary>
         protected internal void ChangeKey([THandle] System.IntPtr Value, [System.Runtime.InteropServices.In] String Path) {
             CloseKey();
-            FCurrentKey.Handle = (System.IntPtr) (Value);
+            FCurrentKey.Handle = Value;
             FCurrentPath = Path;
         }
 
@@ -121,7 +121,7 @@ namespace Elrevia.Vcl {
         }
 
         protected internal void SetCurrentKey([THandle] System.IntPtr Value) {
-            FCurrentKey.Handle = (System.IntPtr) (Value);
+            FCurrentKey.Handle = Value;
         }
 
 
@@ -134,9 +134,9 @@ namespace Elrevia.Vcl {
             // FCurrentKey must exist before RootKey is assigned. The setter calls CloseKey, and
             // CloseKey reads the handle.
             FCurrentKey = new TRegKeyHandle();
-            this.RootKey = THandleHelper.op_Implicit((uint) (2147483649));
+            this.RootKey = THandleHelper.op_Implicit(2147483649);
             this.FAccess = (uint) (983103);
-            this.LazyWrite = (Boolean) (true);
+            this.LazyWrite = true;
         }
 
         /// <summary>
@@ -159,7 +159,7 @@ namespace Elrevia.Vcl {
                     FCloseRootKey = false;
                 }
                 System.GC.SuppressFinalize(FCurrentKey);
-                this.Disposed_ = (Boolean) (true);
+                this.Disposed_ = true;
             }
 
         }
@@ -519,7 +519,7 @@ namespace Elrevia.Vcl {
             }
             TempKey = System.IntPtr.Zero;
             // Only the bits masked by 768 are carried over into each attempt.
-            Access = (uint) (FAccess & 768);
+            Access = FAccess & 768;
             bool OpenedRead = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), (uint) (131097 | Access), out TempKey) == 0);
             Result = OpenedRead;
             if (Result) {
@@ -696,7 +696,7 @@ namespace Elrevia.Vcl {
             Result= Connected;
             if (Result) {
                 RootKey = TempKey;
-                FCloseRootKey = (bool) (true);
+                FCloseRootKey = true;
             }
             return Result;
         }
@@ -743,7 +743,7 @@ namespace Elrevia.Vcl {
         public Boolean RestoreKey([System.Runtime.InteropServices.In] String Key, [System.Runtime.InteropServices.In] String FileName) {
             Boolean Result;
             System.IntPtr TempKey;
-            Result = (bool) (false);
+            Result = false;
             TempKey = GetKey(Key);
             if (THandleHelper.op_Inequality(TempKey, 0L)) {
                 try {
@@ -763,7 +763,7 @@ namespace Elrevia.Vcl {
         public Boolean SaveKey([System.Runtime.InteropServices.In] String Key, [System.Runtime.InteropServices.In] String FileName) {
             Boolean Result;
             System.IntPtr TempKey;
-            Result = (bool) (false);
+            Result = false;
             TempKey = GetKey(Key);
             if (THandleHelper.op_Inequality(TempKey, 0L)) {
                 try {
@@ -974,7 +974,7 @@ namespace Elrevia.Vcl {
 
             public RegistryClass() 
   : base() {
-                FInstanceTypeHandle = (System.RuntimeTypeHandle) (typeof (Elrevia.Vcl.TRegistry).TypeHandle);
+                FInstanceTypeHandle = typeof (Elrevia.Vcl.TRegistry).TypeHandle;
             }
 
             /// <summary>
