@@ -103,7 +103,7 @@ namespace Elrevia.Vcl {
             // Absolute paths have their leading delimiter deleted before use and are opened against RootKey, whatever key
             // is current.
             if (!Relative) {
-                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             Result = System.IntPtr.Zero;
             Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), FAccess, out Result);
@@ -192,7 +192,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             uint Disposition;
             // The access mask 983103 is fixed here and does not follow FAccess.
@@ -223,7 +223,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             OldKey = CurrentKey;
             // Receives the original Key rather than LocalKey, because GetKey does its own
@@ -424,7 +424,7 @@ namespace Elrevia.Vcl {
             String LocalKey;
             LocalKey = Key;
             if (!Elrevia.Vcl.Units.Registry.IsRelative(LocalKey)) {
-                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             // Always works on RootKey, whatever key is current, so relative paths are not resolved
             // against CurrentKey.
@@ -481,7 +481,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             TempKey = System.IntPtr.Zero;
             if ( (!CanCreate) || (Elrevia.Delphi.Units.System.CompareStrings(LocalKey, "") == 0)) {
@@ -515,7 +515,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             TempKey = System.IntPtr.Zero;
             // Only the bits masked by 768 are carried over into each attempt.
@@ -729,7 +729,7 @@ namespace Elrevia.Vcl {
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
-                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             bool Replaced = (Elrevia.Vcl.Units.Windows.RegReplaceKey(GetBaseKey(Relative), LocalKey, FileName, BackUpFileName) == 0);
             Result= Replaced;
@@ -784,7 +784,7 @@ namespace Elrevia.Vcl {
             String LocalKey;
             LocalKey = Key;
             if (!Elrevia.Vcl.Units.Registry.IsRelative(LocalKey)) {
-                Elrevia.Delphi.Units.System.Delete(ref LocalKey, (int) (1), (int) (1));
+                Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             bool Unloaded = (Elrevia.Vcl.Units.Windows.RegUnLoadKey(RootKey, LocalKey) == 0);
             Result= Unloaded;
