@@ -106,7 +106,7 @@ namespace Elrevia.Vcl {
                 Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
             Result = System.IntPtr.Zero;
-            Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), FAccess, out Result);
+            Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, FAccess, out Result);
             return Result;
 
         }
@@ -135,7 +135,7 @@ namespace Elrevia.Vcl {
             // CloseKey reads the handle.
             FCurrentKey = new TRegKeyHandle();
             this.RootKey = THandleHelper.op_Implicit(2147483649);
-            this.FAccess = (uint) (983103);
+            this.FAccess = 983103;
             this.LazyWrite = true;
         }
 
@@ -196,7 +196,7 @@ namespace Elrevia.Vcl {
             }
             uint Disposition;
             // The access mask 983103 is fixed here and does not follow FAccess.
-            bool Created = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), System.IntPtr.Zero, (uint) (0), (uint) (983103), System.IntPtr.Zero, out Key1, out Disposition) == 0);
+            bool Created = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, 0, System.IntPtr.Zero, 0, 983103, System.IntPtr.Zero, out Key1, out Disposition) == 0);
             Result = Created;
             if (Result) {
                 Elrevia.Vcl.Units.Windows.RegCloseKey(Key1);
@@ -405,7 +405,7 @@ namespace Elrevia.Vcl {
             System.IntPtr TmpKey;
             SaveAccess = FAccess;
             try {
-                FAccess = (uint) (131081 | ((SaveAccess & 768)));
+                FAccess = 131081 | (SaveAccess & 768);
                 TmpKey = GetKey(Key);
                 if (THandleHelper.op_Inequality(TmpKey, 0L)) {
                     Elrevia.Vcl.Units.Windows.RegCloseKey(TmpKey);
@@ -485,10 +485,10 @@ namespace Elrevia.Vcl {
             }
             TempKey = System.IntPtr.Zero;
             if ( (!CanCreate) || (Elrevia.Delphi.Units.System.CompareStrings(LocalKey, "") == 0)) {
-                bool Opened = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), FAccess, out TempKey) == 0);
+                bool Opened = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, FAccess, out TempKey) == 0);
                 Result = Opened;
             } else {
-                bool Created = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), System.IntPtr.Zero, (uint) (0), FAccess, System.IntPtr.Zero, out TempKey, out Disp) == 0);
+                bool Created = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, 0, System.IntPtr.Zero, 0, FAccess, System.IntPtr.Zero, out TempKey, out Disp) == 0);
                 Result = Created;
             }
             if (Result) {
@@ -520,28 +520,28 @@ namespace Elrevia.Vcl {
             TempKey = System.IntPtr.Zero;
             // Only the bits masked by 768 are carried over into each attempt.
             Access = FAccess & 768;
-            bool OpenedRead = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), (uint) (131097 | Access), out TempKey) == 0);
+            bool OpenedRead = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 131097 | Access, out TempKey) == 0);
             Result = OpenedRead;
             if (Result) {
-                FAccess = (uint) (131097 | Access);
+                FAccess = 131097 | Access;
                 if (((THandleHelper.op_Inequality(CurrentKey, 0L)) && Relative)) {
                     LocalKey = CurrentPath + "\\" + LocalKey;
                 }
                 ChangeKey(TempKey, LocalKey);
             } else {
-                bool OpenedQuery = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), (uint) (131081 | Access), out TempKey) == 0);
+                bool OpenedQuery = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 131081 | Access, out TempKey) == 0);
                 Result = OpenedQuery;
                 if (Result) {
-                    FAccess = (uint) (131081 | Access);
+                    FAccess = 131081 | Access;
                     if (((THandleHelper.op_Inequality(CurrentKey, 0L)) && Relative)) {
                         LocalKey = CurrentPath + "\\" + LocalKey;
                     }
                     ChangeKey(TempKey, LocalKey);
                 } else {
-                    bool OpenedStandard = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, (uint) (0), (uint) (1 | Access), out TempKey) == 0);
+                    bool OpenedStandard = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 1 | Access, out TempKey) == 0);
                     Result = OpenedStandard;
                     if (Result) {
-                        FAccess = (uint) (1 | Access);
+                        FAccess = 1 | Access;
                         if (((THandleHelper.op_Inequality(CurrentKey, 0L)) && Relative)) {
                             LocalKey = CurrentPath + "\\" + LocalKey;
                         }
@@ -563,7 +563,7 @@ namespace Elrevia.Vcl {
             TRegDataType RegData = default(TRegDataType);
            
             // A value larger than 8 bytes throws in GetData before the length check is reached.
-            Len = GetData(Name, buffer, (uint) (8), ref RegData);
+            Len = GetData(Name, buffer, 8, ref RegData);
             Result = Elrevia.Delphi.Currency.FromBytes(buffer);
            
             if ((RegData != TRegDataType.rdBinary) || (Len != 8)) {
@@ -626,7 +626,7 @@ namespace Elrevia.Vcl {
             byte[] buffer = new byte[8];
             TRegDataType RegData = default(TRegDataType);
            
-            Len = GetData(Name, buffer, (uint) (8), ref RegData);
+            Len = GetData(Name, buffer, 8, ref RegData);
             Result = System.BitConverter.ToDouble(buffer,0);
             if ((RegData != TRegDataType.rdBinary) || (Len != 8)) {
                 Elrevia.Vcl.Units.Registry.ReadError(Name);
@@ -641,7 +641,7 @@ namespace Elrevia.Vcl {
             int Result;
             byte[] buffer = new byte[4];
             TRegDataType RegData = default(TRegDataType);
-            GetData(Name, buffer, (uint) (4), ref RegData);
+            GetData(Name, buffer, 4, ref RegData);
             Result = System.BitConverter.ToInt32(buffer,0);
             if (RegData != TRegDataType.rdInteger) {
                 Elrevia.Vcl.Units.Registry.ReadError(Name);
@@ -747,7 +747,7 @@ namespace Elrevia.Vcl {
             TempKey = GetKey(Key);
             if (THandleHelper.op_Inequality(TempKey, 0L)) {
                 try {
-                   bool Restored = (Elrevia.Vcl.Units.Windows.RegRestoreKey(TempKey, FileName, (uint) (0)) == 0);
+                   bool Restored = (Elrevia.Vcl.Units.Windows.RegRestoreKey(TempKey, FileName, 0) == 0);
                     Result= Restored;
                 } finally {
                     Elrevia.Vcl.Units.Windows.RegCloseKey(TempKey);
@@ -812,7 +812,7 @@ namespace Elrevia.Vcl {
 
         public void WriteBool([System.Runtime.InteropServices.In] String Name, Boolean Value) {
             // Stored as a 4-byte integer, 0 or 1, so ReadBool and ReadInteger both accept it.
-            WriteInteger(Name, ((sbyte) ((Value) ? 1 : 0)));
+            WriteInteger(Name, ((Value) ? 1 : 0));
         }
 
         public void WriteDate([System.Runtime.InteropServices.In] String Name, Elrevia.Delphi.TDateTime Value) {
