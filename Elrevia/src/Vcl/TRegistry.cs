@@ -185,10 +185,10 @@ namespace Elrevia.Vcl {
         /// </summary>
         public Boolean CreateKey([System.Runtime.InteropServices.In] String Key) {
             Boolean Result;
-            System.IntPtr Key1;
+            System.IntPtr NewKey;
             Boolean Relative;
             String LocalKey;
-            Key1 = System.IntPtr.Zero;
+            NewKey = System.IntPtr.Zero;
             LocalKey = Key;
             Relative = Elrevia.Vcl.Units.Registry.IsRelative(LocalKey);
             if (!Relative) {
@@ -196,10 +196,10 @@ namespace Elrevia.Vcl {
             }
             uint Disposition;
             // The access mask 983103 is fixed here and does not follow FAccess.
-            bool Created = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, 0, System.IntPtr.Zero, 0, 983103, System.IntPtr.Zero, out Key1, out Disposition) == 0);
+            bool Created = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, 0, System.IntPtr.Zero, 0, 983103, System.IntPtr.Zero, out NewKey, out Disposition) == 0);
             Result = Created;
             if (Result) {
-                Elrevia.Vcl.Units.Windows.RegCloseKey(Key1);
+                Elrevia.Vcl.Units.Windows.RegCloseKey(NewKey);
             } else {
                 throw (ERegistryException) (ERegistryException.CreateFmt(ERegistryException.MetaClass.Instance, Elrevia.Delphi.Units.System.LoadResString(typeof(Elrevia.Vcl.Units.RTLConsts), "Elrevia.Vcl.RTLConsts:SRegCreateFailed"), new object[]{ Key }));
             }
