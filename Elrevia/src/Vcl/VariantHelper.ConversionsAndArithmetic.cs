@@ -369,7 +369,7 @@ if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
 else
 {
  // Checked negation throws for long.MinValue, and nothing in this method catches it.
- f = (long) checked(-ToInt64(AValue))
+ f = checked(-ToInt64(AValue))
 ;
 }
 return f;
@@ -383,7 +383,7 @@ try
 {
  // Both operands are converted to strings, and a failed conversion is reported as an unhandled
  // Add.
- f = (string)(ToString(ALeft) + ToString(ARight));
+ f = ToString(ALeft) + ToString(ARight);
 }
 }
 catch (Exception E)
@@ -479,7 +479,7 @@ object f;
 try
 {
 {
- f = (long)checked(ToInt64(ALeft) + ToInt64(ARight));
+ f = checked(ToInt64(ALeft) + ToInt64(ARight));
 }
 }
 catch (Exception E)
@@ -619,7 +619,7 @@ object f;
 try
 {
 {
- f = (long)checked(ToInt64(ALeft) - ToInt64(ARight));
+ f = checked(ToInt64(ALeft) - ToInt64(ARight));
 }
 }
 catch (Exception E)
@@ -759,7 +759,7 @@ object f;
 try
 {
 {
- f = (long)checked(ToInt64(ALeft) * ToInt64(ARight));
+ f = checked(ToInt64(ALeft) * ToInt64(ARight));
 }
 }
 catch (Exception E)
