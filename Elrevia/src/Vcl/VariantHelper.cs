@@ -463,8 +463,7 @@ namespace Elrevia.Vcl
             catch (Exception e)
             {
                 Elrevia.Delphi.Units.System.ExceptObject = e;
-                System.Exception spdCastException = e;
-                UnhandledConversionException(spdCastException, VarType(AObject), 16);
+                UnhandledConversionException(e, VarType(AObject), 16);
                 // Result is forced back to 0, so 0 is what comes back if
                 // UnhandledConversionException returns instead of throwing.
                 Result = 0;
@@ -494,8 +493,7 @@ namespace Elrevia.Vcl
             catch (Exception e)
             {
                 Elrevia.Delphi.Units.System.ExceptObject = e;
-                System.Exception spdCastException = e;
-                UnhandledConversionException(spdCastException, VarType(AObject), 17);
+                UnhandledConversionException(e, VarType(AObject), 17);
                 Result = 0;
                 Elrevia.Delphi.Units.System.ExceptObject = null;
             }
@@ -524,8 +522,7 @@ namespace Elrevia.Vcl
             catch (Exception e)
             {
                 Elrevia.Delphi.Units.System.ExceptObject = e;
-                System.Exception spdCastException = e;
-                UnhandledConversionException(spdCastException, VarType(AObject), 18);
+                UnhandledConversionException(e, VarType(AObject), 18);
                 Result = 0;
                 Elrevia.Delphi.Units.System.ExceptObject = null;
             }
@@ -677,8 +674,7 @@ namespace Elrevia.Vcl
             catch (Exception e)
             {
                 Elrevia.Delphi.Units.System.ExceptObject = e;
-                System.Exception spdCastException = e;
-                UnhandledConversionException(spdCastException, VarType(AObject), 19);
+                UnhandledConversionException(e, VarType(AObject), 19);
                 Elrevia.Delphi.Units.System.ExceptObject = null;
             }
             return Result;
