@@ -97,14 +97,12 @@ namespace Elrevia.Vcl
                     case 20: /* Type: Int64 */
                         // Int64 values above 2^53 lose precision, for example 9007199254740993
                         // becomes 9007199254740992.
-                        double i64r = (double)(long)AObject;
-                        Result = i64r;
+                        Result = (long)AObject;
                         break;
                     case 21: /* Type: UInt64 */
                         // UInt64 values above 2^53 lose precision, for example
                         // 18446744073709551615 becomes 18446744073709551616.0.
-                        double u64r = (double)(ulong)AObject;
-                        Result = u64r;
+                        Result = (ulong)AObject;
                         break;
                     case 22: /* Type: WideString */
                         Result = StringToDouble(Elrevia.Delphi.Units.System.CharToString((char)AObject));
@@ -962,8 +960,7 @@ namespace Elrevia.Vcl
                     case 21: /* Type: UInt64 */
                         // The UInt64 is widened to Double first, so values above 2^53 lose their
                         // low digits before the Currency conversion.
-                        double u64r = (ulong)AObject;
-                        Result = (Currency)u64r;
+                        Result = (Currency)(double)(ulong)AObject;
                         break;
                     case 22: /* Type: WideString */
                         Result = StringToCurrency(Elrevia.Delphi.Units.System.CharToString((char)AObject));
@@ -1054,8 +1051,7 @@ namespace Elrevia.Vcl
                         Result = (TDateTime)(long)AObject;
                         break;
                     case 21: /* Type: UInt64 */
-                        double u64r = (ulong)AObject;
-                        Result = (TDateTime)u64r;
+                        Result = (TDateTime)(double)(ulong)AObject;
                         break;
                     case 22: /* Type: WideString */
                         Result = (TDateTime)StringToDateTime(Elrevia.Delphi.Units.System.CharToString((char)AObject));
