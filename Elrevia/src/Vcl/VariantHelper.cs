@@ -481,12 +481,12 @@ namespace Elrevia.Vcl
             {
                 // ToUInt32 already rejects negative numeric inputs, so only the upper bound is
                 // checked here: 255 passes and 256 is rejected.
-                uint u32p_Result = VariantHelper.ToUInt32(AObject);
-                if (u32p_Result > 255)
+                uint Value = VariantHelper.ToUInt32(AObject);
+                if (Value > 255)
                 {
                     throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                 }
-                Result = (byte)u32p_Result;
+                Result = (byte)Value;
             }
             catch (Exception e)
             {
@@ -507,15 +507,15 @@ namespace Elrevia.Vcl
             ushort Result = 0;
             try
             {
-                uint u32p_Result = VariantHelper.ToUInt32(AObject);
+                uint Value = VariantHelper.ToUInt32(AObject);
                 // The lower bound was enforced inside ToUInt32. 65535 passes and 65536 is
                 // rejected.
-                if (u32p_Result > 65535)
+                if (Value > 65535)
                 {
                     throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                 }
 
-                Result = (ushort)u32p_Result;
+                Result = (ushort)Value;
             }
             catch (Exception e)
             {
