@@ -24,7 +24,7 @@ namespace Elrevia.Vcl
         /// <param name="AObject">The variant being converted.</param>
         public static double ToDouble([In] object AObject)
         {
-            double Result = 0F;
+            double Result = 0;
             try
             {
                 switch (VarType(AObject)) {
@@ -303,13 +303,13 @@ namespace Elrevia.Vcl
                         Result = ((Decimal)AObject != 0);
                         break;
                     case 16: /* Type: ShortInt */
-                        Result = ((sbyte)AObject != System.Convert.ToSByte(0));
+                        Result = ((sbyte)AObject != 0);
                         break;
                     case 17: /* Type: Byte */
-                        Result = ((byte)AObject != System.Convert.ToByte(0));
+                        Result = ((byte)AObject != 0);
                         break;
                     case 18: /* Type: Word */
-                        Result = ((ushort)AObject != System.Convert.ToUInt16(0));
+                        Result = ((ushort)AObject != 0);
                         break;
                     case 19: /* Type: LongWord */
                         Result = ((uint)AObject != 0);
@@ -573,7 +573,7 @@ namespace Elrevia.Vcl
                         // Math.Round applies the same ToEven rounding here. 4294967295.4 rounds to
                         // 4294967295 and passes, while 4294967295.5 rounds to 4294967296 and fails
                         // the upper bound.
-                        long BoundValue = checked((long)System.Math.Round((double)((double)AObject)));
+                        long BoundValue = checked((long)System.Math.Round((double)AObject));
                         if ((BoundValue < 0) || (BoundValue > 4294967295L))
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
@@ -581,7 +581,7 @@ namespace Elrevia.Vcl
                         Result = (uint)BoundValue;
                         break;
                     case 6: /* Type: Currency */
-                        long BoundValue2 = (long)Currency.op_Round((Currency)AObject);
+                        long BoundValue2 = Currency.op_Round((Currency)AObject);
                         if ((BoundValue2 < 0) || (BoundValue2 > 4294967295L))
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
@@ -589,7 +589,7 @@ namespace Elrevia.Vcl
                         Result = (uint)BoundValue2;
                         break;
                     case 7: /* Type: Date */
-                        long BoundValue3 = (long)TDateTime.op_Round((TDateTime)AObject);
+                        long BoundValue3 = TDateTime.op_Round((TDateTime)AObject);
                         if ((BoundValue3 < 0) || (BoundValue3 > 4294967295L))
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
@@ -656,7 +656,7 @@ namespace Elrevia.Vcl
                     case 23: /* Type: DateTime */
                         {
                             System.DateTime BoundValue4 = (System.DateTime)AObject;
-                            long i64p_Value3 = checked((long)System.Math.Round(((double)BoundValue4.ToOADate())));
+                            long i64p_Value3 = checked((long)System.Math.Round(BoundValue4.ToOADate()));
                             if ((i64p_Value3 < 0) || (i64p_Value3 > 4294967295L))
                             {
                                 throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
@@ -706,7 +706,7 @@ namespace Elrevia.Vcl
                     case 5: /* Type: Double */
                         // Rounding is ToEven, so -2.5 gives -2. NaN, infinities and magnitudes
                         // beyond the Int64 range throw OverflowException inside the checked cast.
-                        Result = checked((long)System.Math.Round((double)((double)AObject)));
+                        Result = checked((long)System.Math.Round((double)AObject));
                         break;
                     case 6: /* Type: Currency */
                         Result = Currency.op_Round((Currency)AObject);
@@ -757,7 +757,7 @@ namespace Elrevia.Vcl
                             System.DateTime BoundValue = (System.DateTime)AObject;
                             // The OA date is rounded to a whole day with ToEven rounding, so a
                             // time of exactly noon rounds to the even day number.
-                            Result = checked((long)System.Math.Round(((double)BoundValue.ToOADate())));
+                            Result = checked((long)System.Math.Round(BoundValue.ToOADate()));
                         }
                         break;
                     default: 
@@ -854,7 +854,7 @@ namespace Elrevia.Vcl
                     case 23: /* Type: DateTime */
                         {
                             System.DateTime BoundValue = (System.DateTime)AObject;
-                            Result = DoubleToUInt64((double)BoundValue.ToOADate());
+                            Result = DoubleToUInt64(BoundValue.ToOADate());
                         }
                         break;
                     default: 
@@ -888,7 +888,7 @@ namespace Elrevia.Vcl
                 // "123" gives '1'. An Empty value, or a Null while NullStrictConvert is false,
                 // produces "" here. Indexing that empty string throws IndexOutOfRangeException,
                 // which this method does not route through UnhandledConversionException.
-                Result = VariantHelper.ToString(AObject)[1 - 1];
+                Result = VariantHelper.ToString(AObject)[0];
             }
 
             return Result;
@@ -952,7 +952,7 @@ namespace Elrevia.Vcl
                         break;
                     case 19: /* Type: LongWord */
                         // Widening to long keeps values above 2147483647 positive.
-                        Result = (Currency)((long)(ulong)(uint)AObject);
+                        Result = (Currency)((long)(uint)AObject);
                         break;
                     case 20: /* Type: Int64 */
                         Result = (Currency)((long)AObject);
@@ -1045,7 +1045,7 @@ namespace Elrevia.Vcl
                         Result = (TDateTime)(int)(ushort)AObject;
                         break;
                     case 19: /* Type: LongWord */
-                        Result = (TDateTime)(long)(ulong)(uint)AObject;
+                        Result = (TDateTime)(long)(uint)AObject;
                         break;
                     case 20: /* Type: Int64 */
                         Result = (TDateTime)(long)AObject;
