@@ -109,10 +109,10 @@ namespace Elrevia.Vcl
                         break;
                     case 23: /* Type: DateTime */
                         {
-                            System.DateTime BoundValue = (System.DateTime)AObject;
+                            System.DateTime DateValue = (System.DateTime)AObject;
                             // ToOADate keeps whole days in the integer part and the time of day as
                             // the fraction, so six hours adds 0.25. DateTime.MinValue yields 0.
-                            Result = BoundValue.ToOADate();
+                            Result = DateValue.ToOADate();
                         }
                         break;
                     default: 
@@ -325,10 +325,10 @@ namespace Elrevia.Vcl
                         break;
                     case 23: /* Type: DateTime */
                         {
-                            System.DateTime BoundValue = (System.DateTime)AObject;
+                            System.DateTime DateValue = (System.DateTime)AObject;
                             // DateTime.MinValue, the default DateTime, has OA value 0 and converts
                             // to false. Every other date converts to true.
-                            Result = !(BoundValue.ToOADate() == 0);
+                            Result = !(DateValue.ToOADate() == 0);
                         }
                         break;
                     default: 
@@ -419,8 +419,8 @@ namespace Elrevia.Vcl
                         break;
                     case 23: /* Type: DateTime */
                         {
-                            System.DateTime BoundValue = (System.DateTime)AObject;
-                            Result = new Decimal(BoundValue.ToOADate());
+                            System.DateTime DateValue = (System.DateTime)AObject;
+                            Result = new Decimal(DateValue.ToOADate());
                         }
                         break;
                     default: 
@@ -573,28 +573,28 @@ namespace Elrevia.Vcl
                         // Math.Round applies the same ToEven rounding here. 4294967295.4 rounds to
                         // 4294967295 and passes, while 4294967295.5 rounds to 4294967296 and fails
                         // the upper bound.
-                        long BoundValue = checked((long)System.Math.Round((double)AObject));
-                        if ((BoundValue < 0) || (BoundValue > 4294967295L))
+                        long RoundedDouble = checked((long)System.Math.Round((double)AObject));
+                        if ((RoundedDouble < 0) || (RoundedDouble > 4294967295L))
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)BoundValue;
+                        Result = (uint)RoundedDouble;
                         break;
                     case 6: /* Type: Currency */
-                        long BoundValue2 = Currency.op_Round((Currency)AObject);
-                        if ((BoundValue2 < 0) || (BoundValue2 > 4294967295L))
+                        long RoundedCurrency = Currency.op_Round((Currency)AObject);
+                        if ((RoundedCurrency < 0) || (RoundedCurrency > 4294967295L))
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)BoundValue2;
+                        Result = (uint)RoundedCurrency;
                         break;
                     case 7: /* Type: Date */
-                        long BoundValue3 = TDateTime.op_Round((TDateTime)AObject);
-                        if ((BoundValue3 < 0) || (BoundValue3 > 4294967295L))
+                        long RoundedDate = TDateTime.op_Round((TDateTime)AObject);
+                        if ((RoundedDate < 0) || (RoundedDate > 4294967295L))
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)BoundValue3;
+                        Result = (uint)RoundedDate;
                         break;
                     case 8: /* Type: OleStr, AnsiStr, UnicodeStr */
                         Result = StringToUInt32(((string)AObject));
@@ -603,12 +603,12 @@ namespace Elrevia.Vcl
                         // Math.Abs turns a negative ordinal for true into a positive one. A true
                         // returned as -1 therefore converts to 1 instead of failing the unsigned
                         // range check.
-                        int u32p_Value = System.Math.Abs(BooleanAsInteger((bool)AObject));
-                        if (u32p_Value < 0)
+                        int Ordinal = System.Math.Abs(BooleanAsInteger((bool)AObject));
+                        if (Ordinal < 0)
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)u32p_Value;
+                        Result = (uint)Ordinal;
                         break;
                     case 12: /* Type: Dynamic Array, C# object */
                         Result = Convert.ToUInt32(AObject);
@@ -655,8 +655,8 @@ namespace Elrevia.Vcl
                         break;
                     case 23: /* Type: DateTime */
                         {
-                            System.DateTime BoundValue4 = (System.DateTime)AObject;
-                            long i64p_Value3 = checked((long)System.Math.Round(BoundValue4.ToOADate()));
+                            System.DateTime DateValue = (System.DateTime)AObject;
+                            long i64p_Value3 = checked((long)System.Math.Round(DateValue.ToOADate()));
                             if ((i64p_Value3 < 0) || (i64p_Value3 > 4294967295L))
                             {
                                 throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
@@ -754,10 +754,10 @@ namespace Elrevia.Vcl
                         break;
                     case 23: /* Type: DateTime */
                         {
-                            System.DateTime BoundValue = (System.DateTime)AObject;
+                            System.DateTime DateValue = (System.DateTime)AObject;
                             // The OA date is rounded to a whole day with ToEven rounding, so a
                             // time of exactly noon rounds to the even day number.
-                            Result = checked((long)System.Math.Round(BoundValue.ToOADate()));
+                            Result = checked((long)System.Math.Round(DateValue.ToOADate()));
                         }
                         break;
                     default: 
@@ -853,8 +853,8 @@ namespace Elrevia.Vcl
                         break;
                     case 23: /* Type: DateTime */
                         {
-                            System.DateTime BoundValue = (System.DateTime)AObject;
-                            Result = DoubleToUInt64(BoundValue.ToOADate());
+                            System.DateTime DateValue = (System.DateTime)AObject;
+                            Result = DoubleToUInt64(DateValue.ToOADate());
                         }
                         break;
                     default: 
@@ -967,8 +967,8 @@ namespace Elrevia.Vcl
                         break;
                     case 23: /* Type: DateTime */
                         {
-                            System.DateTime BoundValue = (System.DateTime)AObject;
-                            Result = (Currency)(BoundValue.ToOADate());
+                            System.DateTime DateValue = (System.DateTime)AObject;
+                            Result = (Currency)(DateValue.ToOADate());
                         }
                         break;
                     default: 
