@@ -44,7 +44,6 @@ namespace Elrevia.Vcl
 		public static TSimpleType FindSimpleType([In] [Variant] Object AValue, out int AVarType)
 		{
 			int[] LMap = Elrevia.Vcl.Units.Variants.CTypeCodeToVarTypeArray;
-			TSimpleType result;
 			int LCode = (int)FindTypeCode(AValue);
 			// Type codes above 20 have no entry in the type-code-to-variant-type map, so they are
 			// rejected before indexing it.
@@ -74,8 +73,7 @@ namespace Elrevia.Vcl
 			{
 				throw new ArgumentOutOfRangeException();
 			}
-			result = LSimpleTypeMap[LType];
-			return result;
+			return LSimpleTypeMap[LType];
 		}
 
 		[Elrevia.Delphi.TMethod(38)]
@@ -83,8 +81,7 @@ namespace Elrevia.Vcl
 		{
 			// Both operands are classified first, then the coercion matrix picks the one simple
 			// type the pair is brought to, indexed by left then right.
-			TSimpleType result = Elrevia.Vcl.Units.Variants.CCoercionMatrix[(int)FindSimpleType(ALeft, out LeftVarType), (int)FindSimpleType(ARight, out RightVarType)];
-			return result;
+			return Elrevia.Vcl.Units.Variants.CCoercionMatrix[(int)FindSimpleType(ALeft, out LeftVarType), (int)FindSimpleType(ARight, out RightVarType)];
 		}
 
 		[Elrevia.Delphi.TMethod(38)]
@@ -109,12 +106,11 @@ namespace Elrevia.Vcl
 		public static Object ConvertToType([In] [Variant] Object AValue, [In] Type ANewType)
 		{
 			Object result = null;
-			Type LType = ANewType;
 			// Order matters: a FromObject method on the target type is preferred over an implicit
 			// operator, and an explicit operator is tried last.
 			string[] LNames = new string[3]{"FromObject", "op_Implicit", "op_Explicit"};
 			object[] LArgs = new object[1]{AValue};
-			if (!FindTypeInvoke(LType, null, LNames, LArgs, out result))
+			if (!FindTypeInvoke(ANewType, null, LNames, LArgs, out result))
 			{
 				// Only reached when the target type defines none of the named methods for the
 				// value's runtime type; failures here surface as the usual Convert exceptions.
@@ -237,8 +233,7 @@ namespace Elrevia.Vcl
 		[Elrevia.Delphi.TMethod(38)]
 		public static bool FindAndInvoke([In] [Variant] Object AReference, [In] [Variant] Object AValue, [In] string[] ANames, [In] Object[] AParams, [Variant] out Object AResult)
 		{
-			bool result = FindTypeInvoke(SafeGetType(AReference), AValue, ANames, AParams, out AResult);
-			return result;
+			return FindTypeInvoke(SafeGetType(AReference), AValue, ANames, AParams, out AResult);
 		}
 
 		[Elrevia.Delphi.TMethod(38)]
@@ -246,8 +241,7 @@ namespace Elrevia.Vcl
 		{
 			// Methods are looked up on the reference's type but invoked with no instance, so only
 			// static methods are usable this way.
-			bool result = FindAndInvoke(AReference, Unassigned(), ANames, AParams, out AResult);
-			return result;
+			return FindAndInvoke(AReference, Unassigned(), ANames, AParams, out AResult);
 		}
 
 		[Elrevia.Delphi.TMethod(38)]
@@ -269,8 +263,7 @@ namespace Elrevia.Vcl
 		{
 			// The value is both the type source and the instance, so instance methods on it are
 			// called.
-			bool result = FindAndInvoke(AValue, AValue, ANames, AParams, out AResult);
-			return result;
+			return FindAndInvoke(AValue, AValue, ANames, AParams, out AResult);
 		}
 
 		[Elrevia.Delphi.TMethod(38)]
@@ -327,8 +320,7 @@ namespace Elrevia.Vcl
 			}
 			ANewLeft = LLeft;
 			ANewRight = LRight;
-			bool result = AUnifiedType != null;
-			return result;
+			return AUnifiedType != null;
 		}
 
 		[Elrevia.Delphi.TMethod(38)]
