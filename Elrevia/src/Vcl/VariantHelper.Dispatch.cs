@@ -330,12 +330,12 @@ namespace Elrevia.Vcl
 			ARelationship = TVariantRelationship.vrNotEqual;
 			bool result;
 			int Res;
-			Type Type;
+			Type LUnifiedType;
 			Object Left;
 			Object Right;
 			// Only the converted left value must be IComparable; its CompareTo decides the order,
 			// and any exception from it counts as no comparison rather than an error.
-			if (FindUnifiedType(ALeft, ARight, out Type, out Left, out Right) && Left is IComparable)
+			if (FindUnifiedType(ALeft, ARight, out LUnifiedType, out Left, out Right) && Left is IComparable)
 			{
 				try
 				{
@@ -471,19 +471,19 @@ namespace Elrevia.Vcl
 			// conversion of one operand, left type first.
 			if (Method == null)
 			{
-				Object local;
-				Method = FindBinaryMethodCast(ALeft, ARight, true, ANames, out local);
+				Object LConverted;
+				Method = FindBinaryMethodCast(ALeft, ARight, true, ANames, out LConverted);
 				if (Method != null)
 				{
-					Args[1] = local;
+					Args[1] = LConverted;
 				}
 				else
 				{
-					Method = FindBinaryMethodCast(ALeft, ARight, false, ANames, out local);
+					Method = FindBinaryMethodCast(ALeft, ARight, false, ANames, out LConverted);
 					if (Method != null)
 					{
 						LInstance = ARight;
-						Args[0] = local;
+						Args[0] = LConverted;
 					}
 				}
 			}
@@ -712,9 +712,9 @@ namespace Elrevia.Vcl
 					}
 					case 23:
 					{
-						DateTime LTryConvert = (DateTime)AObject;
+						DateTime LDate = (DateTime)AObject;
 						// The date is rounded via its OLE Automation day count.
-						long Val = checked((long)Math.Round(LTryConvert.ToOADate()));
+						long Val = checked((long)Math.Round(LDate.ToOADate()));
 						if (Val < int.MinValue || Val > int.MaxValue)
 						{
 							throw new OverflowException();
