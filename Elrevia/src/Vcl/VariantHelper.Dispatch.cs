@@ -592,7 +592,7 @@ namespace Elrevia.Vcl
 					}
 					case 2:
 					{
-						result = (int)(short)AObject;
+						result = (short)AObject;
 						break;
 					}
 					case 3:
@@ -665,17 +665,17 @@ namespace Elrevia.Vcl
 					}
 					case 16:
 					{
-						result = (int)(sbyte)AObject;
+						result = (sbyte)AObject;
 						break;
 					}
 					case 17:
 					{
-						result = (int)(byte)AObject;
+						result = (byte)AObject;
 						break;
 					}
 					case 18:
 					{
-						result = (int)(ushort)AObject;
+						result = (ushort)AObject;
 						break;
 					}
 					case 19:
