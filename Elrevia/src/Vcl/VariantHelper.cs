@@ -449,9 +449,8 @@ namespace Elrevia.Vcl
                 // Range checking depends on ToInt32, and any failure raised there also lands in
                 // the catch below.
                 int Value = VariantHelper.ToInt32(AObject);
-                // Both bounds are widened to int for the comparison. A ToInt32 result of 200 or
-                // -129 is rejected, while -128 and 127 pass.
-                if ((Value < ((sbyte)-128)) || (Value > ((sbyte)127)))
+                // A ToInt32 result of 200 or -129 is rejected, while -128 and 127 pass.
+                if ((Value < -128) || (Value > 127))
                 {
                     throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                 }
