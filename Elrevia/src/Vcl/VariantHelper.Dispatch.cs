@@ -66,14 +66,13 @@ namespace Elrevia.Vcl
 				}
 			}
 			TSimpleType[] LSimpleTypeMap = Elrevia.Vcl.Units.Variants.CVarTypeToSimpleTypeArray;
-			int LType = AVarType;
 			// The variant-type-to-simple-type map covers 0..23 only; anything higher would index
 			// past it.
-			if (LType > 23)
+			if (AVarType > 23)
 			{
 				throw new ArgumentOutOfRangeException();
 			}
-			return LSimpleTypeMap[LType];
+			return LSimpleTypeMap[AVarType];
 		}
 
 		[Elrevia.Delphi.TMethod(38)]
