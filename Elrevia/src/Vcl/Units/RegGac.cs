@@ -294,7 +294,7 @@ namespace RegGac.Units
             Elrevia.Delphi.Units.System.IsConsole = true;
             // regasm lives in the runtime directory of the current CLR, so COM registration
             // targets that runtime.
-            string AspnetcompilerExe = Elrevia.Vcl.Units.SysUtils.IncludeTrailingPathDelimiter(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory()) + "regasm.exe";
+            string RegasmExe = Elrevia.Vcl.Units.SysUtils.IncludeTrailingPathDelimiter(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory()) + "regasm.exe";
             // If the SDK value is missing, the path degrades to a lone path delimiter and "bin\gacutil.exe".
             string GacutilExe = Elrevia.Vcl.Units.SysUtils.IncludeTrailingPathDelimiter(GetSDKPath()) + @"bin\gacutil.exe";
             Elrevia.Vcl.TStringList FBuild = new TStringList();
@@ -306,7 +306,7 @@ namespace RegGac.Units
                     {
                         // /codebase records the file path so COM clients can load the assembly
                         // from outside the GAC.
-                        FBuild.Add("\"" + AspnetcompilerExe + "\" \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /codebase");
+                        FBuild.Add("\"" + RegasmExe + "\" \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /codebase");
                     }
                     if (Elrevia.Vcl.Units.SysUtils.FindCmdLineSwitch("gac", true))
                     {
@@ -321,7 +321,7 @@ namespace RegGac.Units
                 {
                     if (Elrevia.Vcl.Units.SysUtils.FindCmdLineSwitch("regasm", true))
                     {
-                        FBuild.Add("\"" + AspnetcompilerExe + "\" \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /unregister");
+                        FBuild.Add("\"" + RegasmExe + "\" \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /unregister");
                     }
                     if (Elrevia.Vcl.Units.SysUtils.FindCmdLineSwitch("gac", true))
                     {
