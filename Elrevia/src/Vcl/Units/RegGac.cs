@@ -112,19 +112,19 @@ namespace Elrevia.Vcl.Units
         /// </summary>
         internal static TRegDataType DataTypeToRegData(int Value)
         {
-            if (Value == Convert.ToInt32(1))
+            if (Value == 1)
             {
                 return TRegDataType.rdString;
             }
-            else if (Value == Convert.ToInt32(2))
+            else if (Value == 2)
             {
                 return TRegDataType.rdExpandString;
             }
-            else if (Value == Convert.ToInt32(4))
+            else if (Value == 4)
             {
                 return TRegDataType.rdInteger;
             }
-            else if (Value == Convert.ToInt32(3))
+            else if (Value == 3)
             {
                 return TRegDataType.rdBinary;
             }
