@@ -24,8 +24,8 @@ namespace BASIC_DOS_Console_Version
         {
             // Boot must execute before any console output, since the console is not usable until
             // the system is set up.
-            var cpu = new Cosmos.Sys.Boot();
-            cpu.Execute();
+            var boot = new Cosmos.Sys.Boot();
+            boot.Execute();
             Console.WriteLine("QUAVEDEX BASIC-DOS CONSOLE VERSION VERSION 1");
             Console.WriteLine("Special thanks to tutorfan for giving me the idea with his video!");
             Console.WriteLine();
