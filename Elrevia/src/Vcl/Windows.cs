@@ -10,5 +10,5 @@ namespace Elrevia.Vcl
 	/// Windows procedure prototype
 	/// </summary>
 	[return: THandle()]
-	public delegate IntPtr TFNWndProc([THandle()]IntPtr p1, uint p2, [THandle()]IntPtr p3, [THandle()]IntPtr p4);
+	public delegate IntPtr TFNWndProc([THandle()]IntPtr hWnd, uint Msg, [THandle()]IntPtr wParam, [THandle()]IntPtr lParam);
 }
