@@ -239,8 +239,7 @@ namespace Elrevia.Vcl.Units
 
 		public static int CompareText([In] string S1, [In] string S2)
 		{
-			int result = SysUtils.InternalCompareText(S1, S2, CultureInfo.CurrentCulture);
-			return result;
+			return SysUtils.InternalCompareText(S1, S2, CultureInfo.CurrentCulture);
 		}
 
 		public static int CompareText(
@@ -261,14 +260,12 @@ namespace Elrevia.Vcl.Units
 		public static bool SameText([In] string S1, [In] string S2,
 			TLocaleOptions LocaleOptions)
 		{
-			bool result = SysUtils.CompareText(S1, S2, LocaleOptions) == 0;
-			return result;
+			return SysUtils.CompareText(S1, S2, LocaleOptions) == 0;
 		}
 
 		public static int WideCompareText([In] string S1, [In] string S2)
 		{
-			int result = string.Compare(S1, S2, true);
-			return result;
+			return string.Compare(S1, S2, true);
 		}
 
 		/// <summary>
@@ -295,8 +292,7 @@ namespace Elrevia.Vcl.Units
 			}
 			builder.Insert(0, QuoteChar);
 			builder.Append(QuoteChar);
-			string result = builder.ToString();
-			return result;
+			return builder.ToString();
 		}
 
 		/// <summary>
@@ -394,8 +390,7 @@ namespace Elrevia.Vcl.Units
 
 		public static string IntToStr(int Value)
 		{
-			string result = Convert.ToString(Value);
-			return result;
+			return Convert.ToString(Value);
 		}
 
 		public static int StrToIntDef([In] string S, int Default)
@@ -706,8 +701,7 @@ namespace Elrevia.Vcl.Units
 			NumberFormatInfo format = (Thread.CurrentThread.CurrentCulture.NumberFormat.Clone() as
 					NumberFormatInfo);
 			SysUtils.AdjustFormatProvider(format, true);
-			uint result = SysUtils.FormatBuf(ref Buffer, Format, FmtLen, Args, format);
-			return result;
+			return SysUtils.FormatBuf(ref Buffer, Format, FmtLen, Args, format);
 		}
 
 		internal static void ThrowInvalidFormat()
@@ -982,8 +976,7 @@ namespace Elrevia.Vcl.Units
 			NumberFormatInfo format = (Thread.CurrentThread.CurrentCulture.NumberFormat.Clone()
 									as NumberFormatInfo);
 			SysUtils.AdjustFormatProvider(format, false);
-			bool result = SysUtils.TryStrToFloat(S, out Value, format);
-			return result;
+			return SysUtils.TryStrToFloat(S, out Value, format);
 		}
 
 		public static bool TryStrToFloat(
@@ -991,8 +984,7 @@ namespace Elrevia.Vcl.Units
 			out double    Value,
 			IFormatProvider Provider)
 		{
-			bool result = double.TryParse(S, NumberStyles.Float, Provider, out Value);
-			return result;
+			return double.TryParse(S, NumberStyles.Float, Provider, out Value);
 		}
 
 		public static bool TryStrToCurr([In] string S, out Currency Value)
@@ -1000,8 +992,7 @@ namespace Elrevia.Vcl.Units
 			NumberFormatInfo format = (Thread.CurrentThread.CurrentCulture.NumberFormat.Clone()
 									as NumberFormatInfo);
 			SysUtils.AdjustFormatProvider(format, false);
-			bool result = SysUtils.TryStrToCurr(S, out Value, format);
-			return result;
+			return SysUtils.TryStrToCurr(S, out Value, format);
 		}
 
 		public static bool TryStrToCurr(
@@ -1009,8 +1000,7 @@ namespace Elrevia.Vcl.Units
 			out Currency   Value,
 			IFormatProvider Provider)
 		{
-			bool result = Currency.TryParse(S, NumberStyles.Float, Provider, out Value);
-			return result;
+			return Currency.TryParse(S, NumberStyles.Float, Provider, out Value);
 		}
 
 		public static string AddCurrencySymbol(
@@ -1218,8 +1208,7 @@ Value, CurrSymbol});
 			NumberFormatInfo format = (Thread.CurrentThread.CurrentCulture.NumberFormat.Clone()
 									as NumberFormatInfo);
 			SysUtils.AdjustFormatProvider(format, true);
-			string result = SysUtils.FloatToStrF(Value, Format, Precision, Digits, format);
-			return result;
+			return SysUtils.FloatToStrF(Value, Format, Precision, Digits, format);
 		}
 
 		internal static double CheckFinite(double Value)
@@ -1351,8 +1340,7 @@ Value, CurrSymbol});
 			NumberFormatInfo format = (Thread.CurrentThread.CurrentCulture.NumberFormat.Clone()
 					as NumberFormatInfo);
 			SysUtils.AdjustFormatProvider(format, true);
-			string result = SysUtils.CurrToStrF(Value, Format, Digits, format);
-			return result;
+			return SysUtils.CurrToStrF(Value, Format, Digits, format);
 		}
 
 		public static string CurrToStrF(
@@ -1428,8 +1416,7 @@ Value, CurrSymbol});
 			string S)
 		{
 			SB.Append(S);
-			int result = I + 1;
-			return result;
+			return I + 1;
 		}
 
 		/// <summary>
@@ -1863,8 +1850,7 @@ Value, CurrSymbol});
 				--length;
 			}
 			buffer.Length = length;
-			string Result = buffer.ToString();
-			return Result;
+			return buffer.ToString();
 		}
 
 		/// <summary>
@@ -1986,20 +1972,17 @@ Value, CurrSymbol});
 		{
 			int position = SysUtils.LastDelimiter(DelphiSystem.CharToString(SysUtils.PathDelim) +
 					DelphiSystem.CharToString(SysUtils.DriveDelim), FileName);
-			string Result = DelphiSystem.Copy(FileName, 1, position);
-			return Result;
+			return DelphiSystem.Copy(FileName, 1, position);
 		}
 
 		public static string ExtractFileName([In] string FileName)
 		{
-			string Result = Path.GetFileName(FileName);
-			return Result;
+			return Path.GetFileName(FileName);
 		}
 
 		public static string ExtractFileExt([In] string FileName)
 		{
-			string Result = Path.GetExtension(FileName);
-			return Result;
+			return Path.GetExtension(FileName);
 		}
 
 		/// <summary>
