@@ -405,38 +405,30 @@ namespace Elrevia.Vcl.Units
 
 		public static bool TryStrToInt([In] string S, out int Value)
 		{
-			bool result;
 			int errorCode = 0;
 			Value = DelphiSystem.ValLong(S, ref errorCode);
-			result = errorCode == 0;
-			return result;
+			return errorCode == 0;
 		}
 
 		public static bool TryStrToLongWord([In] string S, out uint Value)
 		{
-			bool result;
 			int errorCode = 0;
 			Value = DelphiSystem.ValLongWord(S, ref errorCode);
-			result = errorCode == 0;
-			return result;
+			return errorCode == 0;
 		}
 
 		public static bool TryStrToInt64([In] string S, out long Value)
 		{
-			bool result;
 			int errorCode = 0;
 			Value = DelphiSystem.ValInt64(S, ref errorCode);
-			result = errorCode == 0;
-			return result;
+			return errorCode == 0;
 		}
 
 		public static bool TryStrToUInt64([In] string S, out ulong Value)
 		{
-			bool result;
 			int errorCode = 0;
 			Value = DelphiSystem.ValUInt64(S, ref errorCode);
-			result = errorCode == 0;
-			return result;
+			return errorCode == 0;
 		}
 
 		public static string StringReplace(
