@@ -233,8 +233,7 @@ namespace Elrevia.Vcl.Units
 					return result;
 				}
 			}
-			result = S1Length - S2Length;
-		    return result;
+			return S1Length - S2Length;
 		}
 
 		public static int CompareText([In] string S1, [In] string S2)
@@ -721,7 +720,6 @@ namespace Elrevia.Vcl.Units
 			uint argIndex = 0;
 			length = (uint)((Format != null) ? Format.Length : 0);
 			spec = new StringBuilder();
-			uint result;
 			if(index <= length)
 			{
 				do
@@ -959,8 +957,7 @@ namespace Elrevia.Vcl.Units
 				}
 				while(index <= length);
 			}
-			result = (uint)Buffer.Length;
-			return result;
+			return (uint)Buffer.Length;
 		}
 
 		public static bool TryStrToFloat([In] string S, out double Value)
