@@ -1288,8 +1288,7 @@ Value, CurrSymbol});
 			}
 			else
 			{
-				double extVal = SysUtils.CheckFinite(-Value);
-				Result = extVal.ToString(formatString, Provider);
+				Result = SysUtils.CheckFinite(-Value).ToString(formatString, Provider);
 			}
 			// The zeros that the Precision cap cut off are padded back on, so the result shows
 			// exactly Digits decimals. When no fraction was produced, the decimal separator is
