@@ -1358,12 +1358,12 @@ Value, CurrSymbol});
 			default:
 				if(Format == TFloatFormat.ffNumber || Format == TFloatFormat.ffCurrency)
 				{
-					Currency Ext = Value;
+					Currency displayValue = Value;
 					if(Format == TFloatFormat.ffCurrency && Value < 0)
 					{
-						Ext = -Value;
+						displayValue = -Value;
 					}
-					Result = Ext.ToString("#,0." + DelphiSystem.StringOfChar('0', Digits),
+					Result = displayValue.ToString("#,0." + DelphiSystem.StringOfChar('0', Digits),
 						Provider);
 					if(Format == TFloatFormat.ffCurrency)
 					{
