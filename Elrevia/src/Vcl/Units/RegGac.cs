@@ -297,7 +297,7 @@ namespace RegGac.Units
             string RegasmExe = Elrevia.Vcl.Units.SysUtils.IncludeTrailingPathDelimiter(System.Runtime.InteropServices.RuntimeEnvironment.GetRuntimeDirectory()) + "regasm.exe";
             // If the SDK value is missing, the path degrades to a lone path delimiter and "bin\gacutil.exe".
             string GacutilExe = Elrevia.Vcl.Units.SysUtils.IncludeTrailingPathDelimiter(GetSDKPath()) + @"bin\gacutil.exe";
-            Elrevia.Vcl.TStringList FBuild = new TStringList();
+            Elrevia.Vcl.TStringList LCommands = new TStringList();
             try
             {
                 if (Elrevia.Vcl.Units.SysUtils.FindCmdLineSwitch("install", true))
@@ -306,12 +306,12 @@ namespace RegGac.Units
                     {
                         // /codebase records the file path so COM clients can load the assembly
                         // from outside the GAC.
-                        FBuild.Add("\"" + RegasmExe + "\" \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /codebase");
+                        LCommands.Add("\"" + RegasmExe + "\" \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /codebase");
                     }
                     if (Elrevia.Vcl.Units.SysUtils.FindCmdLineSwitch("gac", true))
                     {
                         // /f forces a reinstall over an existing GAC entry with the same identity.
-                        FBuild.Add("\"" + GacutilExe + "\" " + "/i \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /f");
+                        LCommands.Add("\"" + GacutilExe + "\" " + "/i \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /f");
                     }
                     // The registry reference is updated right away, not after the batch script
                     // runs, so it happens even if the script fails.
@@ -321,7 +321,7 @@ namespace RegGac.Units
                 {
                     if (Elrevia.Vcl.Units.SysUtils.FindCmdLineSwitch("regasm", true))
                     {
-                        FBuild.Add("\"" + RegasmExe + "\" \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /unregister");
+                        LCommands.Add("\"" + RegasmExe + "\" \"" + Elrevia.Delphi.Units.System.ParamStr(2) + "\" /unregister");
                     }
                     if (Elrevia.Vcl.Units.SysUtils.FindCmdLineSwitch("gac", true))
                     {
@@ -330,7 +330,7 @@ namespace RegGac.Units
                         // "Foo.dll" becomes "Foo". With the default flags only the first match is
                         // replaced.
                         LName = Elrevia.Vcl.Units.SysUtils.StringReplace(LName, Elrevia.Vcl.Units.SysUtils.ExtractFileExt(LName), "", default(Elrevia.Vcl.TReplaceFlags));
-                        FBuild.Add("\"" + GacutilExe + "\" /uf \"" + LName + "\"");
+                        LCommands.Add("\"" + GacutilExe + "\" /uf \"" + LName + "\"");
                     }
                     UpdateReference(true);
                 }
@@ -342,16 +342,16 @@ namespace RegGac.Units
                 // overwriting each other's script. The file lands beside the executable and is not
                 // deleted afterwards.
                 string LBatchFile = Elrevia.Vcl.Units.SysUtils.ExtractFilePath(Elrevia.Delphi.Units.System.ParamStr(0)) + "temp" + LTimeStamp + ".bat";
-                FBuild.SaveToFile(LBatchFile);
+                LCommands.SaveToFile(LBatchFile);
                 Execute(LBatchFile, "");
             }
             finally
             {
                 // FreeAndNil needs a ref object, so the list goes through a temporary and is then
                 // cast back.
-                object obj = FBuild;
+                object obj = LCommands;
                 Elrevia.Vcl.Units.SysUtils.FreeAndNil(ref obj);
-                FBuild = (obj as Elrevia.Vcl.TStringList);
+                LCommands = (obj as Elrevia.Vcl.TStringList);
             }
         }
     }
