@@ -550,13 +550,13 @@ namespace Elrevia.Vcl.Units
 			return result;
 		}
 
-		internal static bool MatchesAnyWideText([In] ref StringHolder Holder, [In] params string[] aArray)
+		internal static bool MatchesAnyWideText([In] ref StringHolder Holder, [In] params string[] Strs)
 		{
 			bool result = false;
-			int count = (aArray != null) ? aArray.Length : 0;
+			int count = (Strs != null) ? Strs.Length : 0;
 			for(int index = 0; index < count; index++)
 			{
-				if(WideCompareText(Holder.S, aArray[index]) == 0)
+				if(WideCompareText(Holder.S, Strs[index]) == 0)
 				{
 					result = true;
 					break;
