@@ -1856,9 +1856,7 @@ Value, CurrSymbol});
 			{
 				EOSError.MetaClass kind = EOSError.MetaClass.Instance;
 				string message = DelphiSystem.LoadResString(typeof(SysConst), "Elrevia.Vcl.SysConst:SOSError");
-				object[] args;
-				args =
-	new object[] {
+				object[] args = new object[] {
 	LastError,
 	SysUtils.SysErrorMessage(LastError)
 
