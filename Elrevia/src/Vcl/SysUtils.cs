@@ -15,12 +15,10 @@ namespace Elrevia.Vcl
 		/// errEmptyFirst = Null == Anything; errEmptySecond = Anything == Null;
 		/// </summary>
 		ncrError,
-		// =0
 		/// <summary>
 		/// errAlwaysFalse for all of =, &lt;, and &gt;
 		/// </summary>
 		ncrStrict,
-		// =1
 		/// <summary>
 		/// errAlwaysTrue for = and errAlwaysFalse for &lt; and &gt;
 		/// </summary>

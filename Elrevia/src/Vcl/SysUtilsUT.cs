@@ -18,12 +18,10 @@ namespace Elrevia.Vcl
 		/// ToString(true) = 'True'; ToString(false) = 'False';
 		/// </summary>
 		bsrAsIs,
-		// =0
 		/// <summary>
 		/// ToString(true) = 'true'; ToString(false) = 'false';
 		/// </summary>
 		bsrLower,
-		// =1
 		/// <summary>
 		/// ToString(true) = 'TRUE'; ToString(false) = 'FALSE';
 		/// </summary>
