@@ -644,7 +644,7 @@ namespace Elrevia.Vcl
 					}
 					case 8:
 					{
-						result = StrToIntOrDefault(AObject as string);
+						result = StringToInt32(AObject as string);
 						break;
 					}
 					case 11:
@@ -706,7 +706,7 @@ namespace Elrevia.Vcl
 					}
 					case 22:
 					{
-						result = StrToIntOrDefault(((char)AObject).ToString());
+						result = StringToInt32(((char)AObject).ToString());
 						break;
 					}
 					case 23:

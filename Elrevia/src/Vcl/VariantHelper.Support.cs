@@ -110,7 +110,7 @@ namespace Elrevia.Vcl
 		/// Integer text is read as an integer; other text takes the default route through a
 		/// double, rounded half to even, which raises on text that is no number.
 		/// </summary>
-		private static int StrToIntOrDefault(string S)
+		private static int StringToInt32(string S)
 		{
 			int Result;
 			if (!Units.SysUtils.TryStrToInt(S, out Result))
