@@ -543,30 +543,30 @@ namespace Elrevia.Vcl
                         if (NullStrictConvert) VarTypeNullCastError(19);
                         break;
                     case 2: /* Type: Int16 */
-                        short i16p_Value = (short)AObject;
-                        if (i16p_Value < 0)
+                        short Int16Value = (short)AObject;
+                        if (Int16Value < 0)
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)i16p_Value;
+                        Result = (uint)Int16Value;
                         break;
                     case 3: /* Type: Integer */
-                        int i32p_Value = (int)AObject;
-                        if (i32p_Value < 0)
+                        int Int32Value = (int)AObject;
+                        if (Int32Value < 0)
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)i32p_Value;
+                        Result = (uint)Int32Value;
                         break;
                     case 4: /* Type: Single */
                         // Math.Round uses MidpointRounding.ToEven, so 2.5f gives 2 and 3.5f gives
                         // 4. Under the checked cast, NaN, infinities and values outside the Int64
                         // range throw OverflowException before the 0..4294967295 test runs.
-                        long i64p_Value = checked((long)System.Math.Round((double)((float)AObject)));
-                        if ((i64p_Value < 0) || (i64p_Value > 4294967295L)) {
+                        long RoundedSingle = checked((long)System.Math.Round((double)((float)AObject)));
+                        if ((RoundedSingle < 0) || (RoundedSingle > 4294967295L)) {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)i64p_Value;
+                        Result = (uint)RoundedSingle;
                         break;
                     case 5: /* Type: Double */
                         // Math.Round applies the same ToEven rounding here. 4294967295.4 rounds to
@@ -620,12 +620,12 @@ namespace Elrevia.Vcl
                         Result = Decimal.ToUInt32((Decimal)AObject);
                         break;
                     case 16: /* Type: ShortInt */
-                        sbyte sbp_Value = (sbyte)AObject;
-                        if (sbp_Value < 0)
+                        sbyte SByteValue = (sbyte)AObject;
+                        if (SByteValue < 0)
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)sbp_Value;
+                        Result = (uint)SByteValue;
                         break;
                     case 17: /* Type: Byte */
                         Result = (byte)AObject;
@@ -637,12 +637,12 @@ namespace Elrevia.Vcl
                         Result = (uint)AObject;
                         break;
                     case 20: /* Type: Int64 */
-                        long i64p_Value2 = (long)AObject;
-                        if ((i64p_Value2 < 0) || (i64p_Value2 > 4294967295L))
+                        long Int64Value = (long)AObject;
+                        if ((Int64Value < 0) || (Int64Value > 4294967295L))
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
-                        Result = (uint)i64p_Value2;
+                        Result = (uint)Int64Value;
                         break;
                     case 21: /* Type: UInt64 */
                         // Convert.ToUInt32 throws OverflowException for UInt64 values above
@@ -655,12 +655,12 @@ namespace Elrevia.Vcl
                     case 23: /* Type: DateTime */
                         {
                             System.DateTime DateValue = (System.DateTime)AObject;
-                            long i64p_Value3 = checked((long)System.Math.Round(DateValue.ToOADate()));
-                            if ((i64p_Value3 < 0) || (i64p_Value3 > 4294967295L))
+                            long RoundedDateTime = checked((long)System.Math.Round(DateValue.ToOADate()));
+                            if ((RoundedDateTime < 0) || (RoundedDateTime > 4294967295L))
                             {
                                 throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                             }
-                            Result = (uint)i64p_Value3;
+                            Result = (uint)RoundedDateTime;
                         }
                         break;
                     default: 
@@ -815,13 +815,13 @@ namespace Elrevia.Vcl
                     case 11: /* Type: Boolean */
                         // Math.Abs turns a negative ordinal for true into a positive one, so a
                         // true returned as -1 becomes 1 rather than a huge unsigned value.
-                        long i64p_Value = System.Math.Abs(BooleanAsInteger((bool)AObject));
-                        if ((ulong)i64p_Value > 9223372036854775807ul)
+                        long Ordinal = System.Math.Abs(BooleanAsInteger((bool)AObject));
+                        if ((ulong)Ordinal > 9223372036854775807ul)
                         {
                             throw (Exception)Elrevia.Delphi.Units.System.CreateRangeError();
                         }
                         
-                        Result = (ulong)i64p_Value;
+                        Result = (ulong)Ordinal;
                         break;
                     case 12: // Type: Dynamic Array, C# object
                         Result = System.Convert.ToUInt64(AObject);
