@@ -24,7 +24,7 @@ public partial class VariantHelper: TClassHelperBase{
       int Index, Count;
       // Bounds come as low/high pairs, one pair per dimension. For example, [1, 3, 0, 4] gives 2
       // dimensions, low bounds [1, 0] and lengths [3, 5].
-      int DimCount = checked(BoundsLength - 1 + 1) / 2;
+      int DimCount = BoundsLength / 2;
       int[] LowBounds = new int[DimCount];
       int[] Lengths = new int[DimCount];
       Count = checked(DimCount - 1);
