@@ -501,7 +501,7 @@ object f;
 try
 {
 {
- f = (ulong)checked(ToUInt64(ALeft) + ToUInt64(ARight));
+ f = checked(ToUInt64(ALeft) + ToUInt64(ARight));
 }
 }
 catch (Exception E)
@@ -525,7 +525,7 @@ try
 {
  // On overflow the sum is retried in the next wider type: Int32, then Int64, then decimal, then
  // double. For example, int.MaxValue + 1 comes back as the long 2147483648.
- f = (int)checked(ToInt32(ALeft) + ToInt32(ARight));
+ f = checked(ToInt32(ALeft) + ToInt32(ARight));
 }
 }
 catch (Exception E)
@@ -548,7 +548,7 @@ try
 {
 {
  // Unsigned sums widen to UInt64 and then to decimal, joining the signed chain there.
- f = (uint)checked(ToUInt32(ALeft) + ToUInt32(ARight));
+ f = checked(ToUInt32(ALeft) + ToUInt32(ARight));
 }
 }
 catch (Exception E)
@@ -641,7 +641,7 @@ object f;
 try
 {
 {
- f = (ulong)checked(ToUInt64(ALeft) - ToUInt64(ARight));
+ f = checked(ToUInt64(ALeft) - ToUInt64(ARight));
 }
 }
 catch (Exception E)
@@ -663,7 +663,7 @@ object f;
 try
 {
 {
- f = (int)checked(ToInt32(ALeft) - ToInt32(ARight));
+ f = checked(ToInt32(ALeft) - ToInt32(ARight));
 }
 }
 catch (Exception E)
@@ -686,7 +686,7 @@ try
 {
 {
  // A result below zero overflows both UInt32 and UInt64, so 1 - 2 only succeeds in decimal, as -1.
- f = (uint)checked(ToUInt32(ALeft) - ToUInt32(ARight));
+ f = checked(ToUInt32(ALeft) - ToUInt32(ARight));
 }
 }
 catch (Exception E)
@@ -781,7 +781,7 @@ object f;
 try
 {
 {
- f = (ulong)checked(ToUInt64(ALeft) * ToUInt64(ARight));
+ f = checked(ToUInt64(ALeft) * ToUInt64(ARight));
 }
 }
 catch (Exception E)
@@ -803,7 +803,7 @@ object f;
 try
 {
 {
- f = (int)checked(ToInt32(ALeft) * ToInt32(ARight));
+ f = checked(ToInt32(ALeft) * ToInt32(ARight));
 }
 }
 catch (Exception E)
@@ -825,7 +825,7 @@ object f;
 try
 {
 {
- f = (uint)checked(ToUInt32(ALeft) * ToUInt32(ARight));
+ f = checked(ToUInt32(ALeft) * ToUInt32(ARight));
 }
 }
 catch (Exception E)
