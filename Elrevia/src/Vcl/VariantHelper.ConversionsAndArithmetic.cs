@@ -457,7 +457,7 @@ try
 {
  // Decimal overflow throws whether or not the expression is unchecked. That exception is what
  // passes the operation on to the double path.
- f = (decimal)(unchecked(ToDecimal(ALeft) + ToDecimal(ARight)));
+ f = unchecked(ToDecimal(ALeft) + ToDecimal(ARight));
 }
 }
 catch (Exception E)
@@ -597,7 +597,7 @@ object f;
 try
 {
 {
- f = (decimal)(unchecked(ToDecimal(ALeft) - ToDecimal(ARight)));
+ f = ToDecimal(ALeft) - ToDecimal(ARight);
 }
 }
 catch (Exception E)
@@ -737,7 +737,7 @@ object f;
 try
 {
 {
- f = (decimal)(unchecked(ToDecimal(ALeft) * ToDecimal(ARight)));
+ f = ToDecimal(ALeft) * ToDecimal(ARight);
 }
 }
 catch (Exception E)
@@ -886,7 +886,7 @@ object f;
 try
 {
 {
- f = (decimal)(unchecked(ToDecimal(ALeft) / ToDecimal(ARight)));
+ f = ToDecimal(ALeft) / ToDecimal(ARight);
 }
 }
 catch (Exception E)
