@@ -303,7 +303,6 @@ return f;
 private static object NegateAsDouble(object AValue)
 {
 object f;
-double LResult = default(double);
 // Negation is tried as a double first, and only when that fails is the operand treated as a
 // boolean.
 try
@@ -315,8 +314,7 @@ double VLResult = -ToDouble(AValue)
 if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
     throw new OverflowException();
 
- LResult = VLResult;
- f = LResult;
+ f = VLResult;
 }
 }
 catch (Exception E)
@@ -352,7 +350,6 @@ return f;
 private static object NegateUInt64(object AValue)
 {
 object f;
-double LResult = default(double);
 // Values above long.MaxValue cannot be negated within a long, so they are negated as doubles. For
 // example, 2^63 gives -9.223372036854775808E18.
 if ( op_GreaterThan(AValue, op_Implicit(long.MaxValue))  )
@@ -363,8 +360,7 @@ double VLResult = -ToDouble(AValue)
 if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
     throw new OverflowException();
 
- LResult = VLResult;
- f = LResult;
+ f = VLResult;
 }
 else
 {
@@ -401,7 +397,6 @@ return f;
 private static object AddDouble(object ALeft, object ARight)
 {
 object f;
-double LResult = default(double);
 try
 {
 double VLResult = ToDouble(ALeft) + ToDouble(ARight)
@@ -412,8 +407,7 @@ double VLResult = ToDouble(ALeft) + ToDouble(ARight)
 if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
     throw new OverflowException();
 
- LResult = VLResult;
- f = LResult;
+ f = VLResult;
 }
 catch (Exception E)
 {
@@ -567,7 +561,6 @@ return f;
 private static object SubtractDouble(object ALeft, object ARight)
 {
 object f;
-double LResult = default(double);
 try
 {
 double VLResult = ToDouble(ALeft) - ToDouble(ARight)
@@ -576,8 +569,7 @@ double VLResult = ToDouble(ALeft) - ToDouble(ARight)
 if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
     throw new OverflowException();
 
- LResult = VLResult;
- f = LResult;
+ f = VLResult;
 }
 catch (Exception E)
 {
@@ -705,7 +697,6 @@ return f;
 private static object MultiplyDouble(object ALeft, object ARight)
 {
 object f;
-double LResult = default(double);
 try
 {
 double VLResult = ToDouble(ALeft) * ToDouble(ARight)
@@ -716,8 +707,7 @@ double VLResult = ToDouble(ALeft) * ToDouble(ARight)
 if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
     throw new OverflowException();
 
- LResult = VLResult;
- f = LResult;
+ f = VLResult;
 }
 catch (Exception E)
 {
@@ -845,7 +835,6 @@ private static object DivideDouble(object ALeft, object ARight)
 {
 object f;
 double VLDouble;
-double LResult = default(double);
 try
 {
 {
@@ -864,8 +853,7 @@ double VLResult = ToDouble(ALeft) / VLDouble
 if ( double.IsNaN(VLResult) || double.IsInfinity(VLResult)  )
     throw new OverflowException();
 
- LResult = VLResult;
- f = LResult;
+ f = VLResult;
 }
 }
 catch (Exception E)
