@@ -17,7 +17,7 @@ namespace Elrevia.Vcl {
         internal string FCurrentPath;
         internal Boolean FCloseRootKey;
         internal uint FAccess;
-        protected internal Boolean Disposed_;
+        protected internal Boolean FDisposed;
 
         [return: THandle]
         internal System.IntPtr GetCurrentKey() {
@@ -152,14 +152,14 @@ namespace Elrevia.Vcl {
         /// RegistryConnect opened it.
         /// </summary>
         public virtual void Dispose() {
-            if (!this.Disposed_) {
+            if (!this.FDisposed) {
                 CloseKey();
                 if (FCloseRootKey) {
                     Elrevia.Vcl.Units.Windows.RegCloseKey(RootKey);
                     FCloseRootKey = false;
                 }
                 System.GC.SuppressFinalize(FCurrentKey);
-                this.Disposed_ = true;
+                this.FDisposed = true;
             }
 
         }
