@@ -196,8 +196,7 @@ namespace Elrevia.Vcl {
             }
             uint Disposition;
             // The access mask 983103 is fixed here and does not follow FAccess.
-            bool Created = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, 0, System.IntPtr.Zero, 0, 983103, System.IntPtr.Zero, out NewKey, out Disposition) == 0);
-            Result = Created;
+            Result = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, 0, System.IntPtr.Zero, 0, 983103, System.IntPtr.Zero, out NewKey, out Disposition) == 0);
             if (Result) {
                 Elrevia.Vcl.Units.Windows.RegCloseKey(NewKey);
             } else {
@@ -260,16 +259,13 @@ namespace Elrevia.Vcl {
                 }
             }
             // Returns false for a missing key as well as for a failed delete. Nothing is thrown.
-            bool Deleted = (Elrevia.Vcl.Units.Windows.RegDeleteKey(GetBaseKey(Relative), LocalKey) == 0);
-
-            Result = Deleted;
+            Result = (Elrevia.Vcl.Units.Windows.RegDeleteKey(GetBaseKey(Relative), LocalKey) == 0);
             return Result;
         }
 
         public Boolean DeleteValue([System.Runtime.InteropServices.In] String Name) {
             Boolean Result;
-            bool Deleted = (Elrevia.Vcl.Units.Windows.RegDeleteValue(CurrentKey, Name) == 0);
-            Result = Deleted;
+            Result = (Elrevia.Vcl.Units.Windows.RegDeleteValue(CurrentKey, Name) == 0);
             return Result;
         }
 
@@ -278,8 +274,7 @@ namespace Elrevia.Vcl {
             uint DataType;
             // Passes a null data pointer so only the type and size are read. DataSize must start
             // at zero, which the callers guarantee by passing a default struct.
-            bool Found = (Elrevia.Vcl.Units.Windows.RegQueryValueEx(CurrentKey, ValueName, System.IntPtr.Zero, out DataType, System.IntPtr.Zero, ref Value.DataSize) == 0);
-            Result = Found;
+            Result = (Elrevia.Vcl.Units.Windows.RegQueryValueEx(CurrentKey, ValueName, System.IntPtr.Zero, out DataType, System.IntPtr.Zero, ref Value.DataSize) == 0);
             // The type is converted even when the query failed. Callers must check the result
             // before trusting RegData.
             Value.RegData = Elrevia.Vcl.Units.Registry.DataTypeToRegData((int) DataType);
@@ -313,8 +308,7 @@ namespace Elrevia.Vcl {
 
         public Boolean GetKeyInfo(ref TRegKeyInfo Value) {
             Boolean Result;
-            bool Queried = (Elrevia.Vcl.Units.Windows.RegQueryInfoKey(CurrentKey, System.IntPtr.Zero, System.IntPtr.Zero, System.IntPtr.Zero, ref Value.NumSubKeys, ref Value.MaxSubKeyLen, System.IntPtr.Zero, out Value.NumValues, out Value.MaxValueLen, out Value.MaxDataLen, System.IntPtr.Zero, out Value.FileTime) == 0);
-            Result = Queried;
+            Result = (Elrevia.Vcl.Units.Windows.RegQueryInfoKey(CurrentKey, System.IntPtr.Zero, System.IntPtr.Zero, System.IntPtr.Zero, ref Value.NumSubKeys, ref Value.MaxSubKeyLen, System.IntPtr.Zero, out Value.NumValues, out Value.MaxValueLen, out Value.MaxDataLen, System.IntPtr.Zero, out Value.FileTime) == 0);
             // On Far East locales on this platform id, the maximum name lengths are doubled so
             // name buffers sized from them stay large enough. For example, a MaxSubKeyLen of 20
             // becomes 40.
@@ -390,8 +384,7 @@ namespace Elrevia.Vcl {
         public Boolean HasSubKeys() {
             Boolean Result;
             TRegKeyInfo Info = default(TRegKeyInfo);
-            bool HasKeys = ((GetKeyInfo(ref Info)) && (Info.NumSubKeys > 0));
-            Result = HasKeys;
+            Result = ((GetKeyInfo(ref Info)) && (Info.NumSubKeys > 0));
             return Result;
         }
 
@@ -410,8 +403,7 @@ namespace Elrevia.Vcl {
                 if (THandleHelper.op_Inequality(TmpKey, 0L)) {
                     Elrevia.Vcl.Units.Windows.RegCloseKey(TmpKey);
                 }
-                bool Exists = (THandleHelper.op_Inequality(TmpKey, 0L));
-                Result= Exists;
+                Result = (THandleHelper.op_Inequality(TmpKey, 0L));
             } finally {
                 // The caller's access mask is restored even if GetKey throws.
                 FAccess = SaveAccess;
@@ -428,8 +420,7 @@ namespace Elrevia.Vcl {
             }
             // Always works on RootKey, whatever key is current, so relative paths are not resolved
             // against CurrentKey.
-            bool Loaded = (Elrevia.Vcl.Units.Windows.RegLoadKey(RootKey, LocalKey, FileName) == 0);
-            Result= Loaded;
+            Result = (Elrevia.Vcl.Units.Windows.RegLoadKey(RootKey, LocalKey, FileName) == 0);
             return Result;
         }
 
@@ -485,11 +476,9 @@ namespace Elrevia.Vcl {
             }
             TempKey = System.IntPtr.Zero;
             if ( (!CanCreate) || (Elrevia.Delphi.Units.System.CompareStrings(LocalKey, "") == 0)) {
-                bool Opened = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, FAccess, out TempKey) == 0);
-                Result = Opened;
+                Result = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, FAccess, out TempKey) == 0);
             } else {
-                bool Created = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, 0, System.IntPtr.Zero, 0, FAccess, System.IntPtr.Zero, out TempKey, out Disp) == 0);
-                Result = Created;
+                Result = (Elrevia.Vcl.Units.Windows.RegCreateKeyEx(GetBaseKey(Relative), LocalKey, 0, System.IntPtr.Zero, 0, FAccess, System.IntPtr.Zero, out TempKey, out Disp) == 0);
             }
             if (Result) {
                 // CurrentPath grows only for relative opens under an already open key. For
@@ -520,8 +509,7 @@ namespace Elrevia.Vcl {
             TempKey = System.IntPtr.Zero;
             // Only the bits masked by 768 are carried over into each attempt.
             Access = FAccess & 768;
-            bool OpenedRead = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 131097 | Access, out TempKey) == 0);
-            Result = OpenedRead;
+            Result = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 131097 | Access, out TempKey) == 0);
             if (Result) {
                 FAccess = 131097 | Access;
                 if (((THandleHelper.op_Inequality(CurrentKey, 0L)) && Relative)) {
@@ -529,8 +517,7 @@ namespace Elrevia.Vcl {
                 }
                 ChangeKey(TempKey, LocalKey);
             } else {
-                bool OpenedQuery = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 131081 | Access, out TempKey) == 0);
-                Result = OpenedQuery;
+                Result = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 131081 | Access, out TempKey) == 0);
                 if (Result) {
                     FAccess = 131081 | Access;
                     if (((THandleHelper.op_Inequality(CurrentKey, 0L)) && Relative)) {
@@ -538,8 +525,7 @@ namespace Elrevia.Vcl {
                     }
                     ChangeKey(TempKey, LocalKey);
                 } else {
-                    bool OpenedStandard = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 1 | Access, out TempKey) == 0);
-                    Result = OpenedStandard;
+                    Result = (Elrevia.Vcl.Units.Windows.RegOpenKeyEx(GetBaseKey(Relative), LocalKey, 0, 1 | Access, out TempKey) == 0);
                     if (Result) {
                         FAccess = 1 | Access;
                         if (((THandleHelper.op_Inequality(CurrentKey, 0L)) && Relative)) {
@@ -600,8 +586,7 @@ namespace Elrevia.Vcl {
         /// </summary>
         public Boolean ReadBool([System.Runtime.InteropServices.In] String Name) {
             Boolean Result;
-            bool IsSet = ((ReadInteger(Name)) != 0);
-            Result= IsSet;
+            Result = ((ReadInteger(Name)) != 0);
             return Result;
         }
 
@@ -692,8 +677,7 @@ namespace Elrevia.Vcl {
         public Boolean RegistryConnect([System.Runtime.InteropServices.In] String UNCName) {
             Boolean Result;
             System.IntPtr TempKey;
-            bool Connected = (Elrevia.Vcl.Units.Windows.RegConnectRegistry(UNCName, RootKey, out TempKey) == 0);
-            Result= Connected;
+            Result = (Elrevia.Vcl.Units.Windows.RegConnectRegistry(UNCName, RootKey, out TempKey) == 0);
             if (Result) {
                 RootKey = TempKey;
                 FCloseRootKey = true;
@@ -731,8 +715,7 @@ namespace Elrevia.Vcl {
             if (!Relative) {
                 Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
-            bool Replaced = (Elrevia.Vcl.Units.Windows.RegReplaceKey(GetBaseKey(Relative), LocalKey, FileName, BackUpFileName) == 0);
-            Result= Replaced;
+            Result = (Elrevia.Vcl.Units.Windows.RegReplaceKey(GetBaseKey(Relative), LocalKey, FileName, BackUpFileName) == 0);
             return Result;
         }
 
@@ -747,8 +730,7 @@ namespace Elrevia.Vcl {
             TempKey = GetKey(Key);
             if (THandleHelper.op_Inequality(TempKey, 0L)) {
                 try {
-                   bool Restored = (Elrevia.Vcl.Units.Windows.RegRestoreKey(TempKey, FileName, 0) == 0);
-                    Result= Restored;
+                    Result = (Elrevia.Vcl.Units.Windows.RegRestoreKey(TempKey, FileName, 0) == 0);
                 } finally {
                     Elrevia.Vcl.Units.Windows.RegCloseKey(TempKey);
                 }
@@ -767,8 +749,7 @@ namespace Elrevia.Vcl {
             TempKey = GetKey(Key);
             if (THandleHelper.op_Inequality(TempKey, 0L)) {
                 try {
-                    bool Saved = (Elrevia.Vcl.Units.Windows.RegSaveKey(TempKey, FileName, System.IntPtr.Zero) == 0);
-                    Result= Saved;
+                    Result = (Elrevia.Vcl.Units.Windows.RegSaveKey(TempKey, FileName, System.IntPtr.Zero) == 0);
                 } finally {
                     Elrevia.Vcl.Units.Windows.RegCloseKey(TempKey);
                 }
@@ -786,8 +767,7 @@ namespace Elrevia.Vcl {
             if (!Elrevia.Vcl.Units.Registry.IsRelative(LocalKey)) {
                 Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
-            bool Unloaded = (Elrevia.Vcl.Units.Windows.RegUnLoadKey(RootKey, LocalKey) == 0);
-            Result= Unloaded;
+            Result = (Elrevia.Vcl.Units.Windows.RegUnLoadKey(RootKey, LocalKey) == 0);
             return Result;
         }
 
