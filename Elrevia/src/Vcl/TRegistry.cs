@@ -210,7 +210,6 @@ namespace Elrevia.Vcl {
         /// that still has subkeys.
         /// </summary>
         public Boolean DeleteKey([System.Runtime.InteropServices.In] String Key) {
-            Boolean Result;
             int I;
             Boolean Relative;
             String LocalKey;
@@ -259,14 +258,11 @@ namespace Elrevia.Vcl {
                 }
             }
             // Returns false for a missing key as well as for a failed delete. Nothing is thrown.
-            Result = (Elrevia.Vcl.Units.Windows.RegDeleteKey(GetBaseKey(Relative), LocalKey) == 0);
-            return Result;
+            return (Elrevia.Vcl.Units.Windows.RegDeleteKey(GetBaseKey(Relative), LocalKey) == 0);
         }
 
         public Boolean DeleteValue([System.Runtime.InteropServices.In] String Name) {
-            Boolean Result;
-            Result = (Elrevia.Vcl.Units.Windows.RegDeleteValue(CurrentKey, Name) == 0);
-            return Result;
+            return (Elrevia.Vcl.Units.Windows.RegDeleteValue(CurrentKey, Name) == 0);
         }
 
         public Boolean GetDataInfo([System.Runtime.InteropServices.In] String ValueName, ref TRegDataInfo Value) {
@@ -382,10 +378,8 @@ namespace Elrevia.Vcl {
         }
 
         public Boolean HasSubKeys() {
-            Boolean Result;
             TRegKeyInfo Info = default(TRegKeyInfo);
-            Result = ((GetKeyInfo(ref Info)) && (Info.NumSubKeys > 0));
-            return Result;
+            return ((GetKeyInfo(ref Info)) && (Info.NumSubKeys > 0));
         }
 
         /// <summary>
@@ -412,7 +406,6 @@ namespace Elrevia.Vcl {
         }
 
         public Boolean LoadKey([System.Runtime.InteropServices.In] String Key, [System.Runtime.InteropServices.In] String FileName) {
-            Boolean Result;
             String LocalKey;
             LocalKey = Key;
             if (!Elrevia.Vcl.Units.Registry.IsRelative(LocalKey)) {
@@ -420,8 +413,7 @@ namespace Elrevia.Vcl {
             }
             // Always works on RootKey, whatever key is current, so relative paths are not resolved
             // against CurrentKey.
-            Result = (Elrevia.Vcl.Units.Windows.RegLoadKey(RootKey, LocalKey, FileName) == 0);
-            return Result;
+            return (Elrevia.Vcl.Units.Windows.RegLoadKey(RootKey, LocalKey, FileName) == 0);
         }
 
         /// <summary>
@@ -585,9 +577,7 @@ namespace Elrevia.Vcl {
         /// Any non-zero integer counts as true.
         /// </summary>
         public Boolean ReadBool([System.Runtime.InteropServices.In] String Name) {
-            Boolean Result;
-            Result = ((ReadInteger(Name)) != 0);
-            return Result;
+            return ((ReadInteger(Name)) != 0);
         }
 
         public Elrevia.Delphi.TDateTime ReadDate([System.Runtime.InteropServices.In] String Name) {
@@ -707,7 +697,6 @@ namespace Elrevia.Vcl {
         }
 
         public Boolean ReplaceKey([System.Runtime.InteropServices.In] String Key, [System.Runtime.InteropServices.In] String FileName, [System.Runtime.InteropServices.In] String BackUpFileName) {
-            Boolean Result;
             Boolean Relative;
             String LocalKey;
             LocalKey = Key;
@@ -715,8 +704,7 @@ namespace Elrevia.Vcl {
             if (!Relative) {
                 Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
-            Result = (Elrevia.Vcl.Units.Windows.RegReplaceKey(GetBaseKey(Relative), LocalKey, FileName, BackUpFileName) == 0);
-            return Result;
+            return (Elrevia.Vcl.Units.Windows.RegReplaceKey(GetBaseKey(Relative), LocalKey, FileName, BackUpFileName) == 0);
         }
 
         /// <summary>
@@ -761,21 +749,17 @@ namespace Elrevia.Vcl {
         /// Like LoadKey, this always works on RootKey.
         /// </summary>
         public Boolean UnLoadKey([System.Runtime.InteropServices.In] String Key) {
-            Boolean Result;
             String LocalKey;
             LocalKey = Key;
             if (!Elrevia.Vcl.Units.Registry.IsRelative(LocalKey)) {
                 Elrevia.Delphi.Units.System.Delete(ref LocalKey, 1, 1);
             }
-            Result = (Elrevia.Vcl.Units.Windows.RegUnLoadKey(RootKey, LocalKey) == 0);
-            return Result;
+            return (Elrevia.Vcl.Units.Windows.RegUnLoadKey(RootKey, LocalKey) == 0);
         }
 
         public Boolean ValueExists([System.Runtime.InteropServices.In] String Name) {
-            Boolean Result;
             TRegDataInfo Info = default(TRegDataInfo);
-            Result= GetDataInfo(Name, ref Info);
-            return Result;
+            return GetDataInfo(Name, ref Info);
         }
 
         /// <summary>
