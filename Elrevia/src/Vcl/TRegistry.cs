@@ -21,15 +21,11 @@ namespace Elrevia.Vcl {
 
         [return: THandle]
         internal System.IntPtr GetCurrentKey() {
-            System.IntPtr Result;
-            Result = FCurrentKey.Handle;
-            return Result;
+            return FCurrentKey.Handle;
         }
 
         internal Boolean GetLazyWrite() {
-            Boolean Result;
-            Result = FCurrentKey.LazyWrite;
-            return Result;
+            return FCurrentKey.LazyWrite;
 
         }
 
@@ -581,9 +577,7 @@ namespace Elrevia.Vcl {
         }
 
         public Elrevia.Delphi.TDateTime ReadDate([System.Runtime.InteropServices.In] String Name) {
-            Elrevia.Delphi.TDateTime Result;
-            Result= ReadDateTime(Name);
-            return Result;
+            return ReadDateTime(Name);
         }
 
         public Elrevia.Delphi.TDateTime ReadDateTime([System.Runtime.InteropServices.In] String Name) {
@@ -655,9 +649,7 @@ namespace Elrevia.Vcl {
         }
 
         public Elrevia.Delphi.TDateTime ReadTime([System.Runtime.InteropServices.In] String Name) {
-            Elrevia.Delphi.TDateTime Result;
-            Result= ReadDateTime(Name);
-            return Result;
+            return ReadDateTime(Name);
         }
 
         /// <summary>
